@@ -1,0 +1,18 @@
+using UnityEngine;
+/// <summary>
+/// Both methods are empty, so this component does nothing at runtime.
+/// </summary>
+public class EffetTexte : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+}

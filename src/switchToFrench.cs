@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// Button hook that forwards a click to the shared LanguageManager.
+/// </summary>
+public class switchToFrench : MonoBehaviour
+{
+    LanguageManager languageManager;
+    // Start is called before the first frame update
+    void Start()
+    {
+        languageManager = Singleton<Toolbox>.Instance.Get<LanguageManager>();
+    }
+
+    /// <summary>
+    /// Start must run before a click, or languageManager is still null.
+    /// </summary>
+    public void SwitchToFrench()
+    {
+        languageManager.SwitchToFrench();
+    }
+}
