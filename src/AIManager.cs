@@ -21,6 +21,7 @@ public class AIManager : MonoBehaviour
     {
         Enemies,
         TeamMate,
-        FreeTry
+        FreeTry,
+        DISABLE
     }
 }

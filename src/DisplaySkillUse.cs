@@ -32,7 +32,7 @@ public class DisplaySkillUse : MonoBehaviour
             gameObject.transform.LookAt(NetworkGameManager.sInstance.MainCam.transform);
         }
 
-        if (player.typeSport == PlayerManager.TypeSports.None)
+        if (player.typeSport == PlayerManager.TypeSports.NotSelected)
         {
             spriteRenderer.enabled = false;
             return;

@@ -80,7 +80,7 @@ public class FootballSkillOffline : PlayerSkill
         }
 
         // No target while no one holds the ball or while the AI is disabled.
-        if (bounce.playerCatcher == null || aiManager.stateAI == AIManager.AIState.DISABLE)
+        if (bounce.playerCatcher == null || aiManager.stateAI == AIManager.StateAITuto.DISABLE)
         {
             allyToThrow = null;
             playerTuto.useTarget = false;

@@ -1,4 +1,4 @@
-using HyperBawlGame;
+using static HyperBawlGame;
 using Photon.Pun;
 using Photon.Realtime;
 using System.Collections;
@@ -78,7 +78,7 @@ public class NetworkGameManager : MonoBehaviourPunCallbacks
         Debug.Log("Waiting for other players...");
         ExitGames.Client.Photon.Hashtable props = new ExitGames.Client.Photon.Hashtable
         {
-            {PlayerManager.PLAYER_LOADED_LEVEL, true}
+            {PLAYER_LOADED_LEVEL, true}
         };
         PhotonNetwork.LocalPlayer.SetCustomProperties(props);
 
@@ -91,7 +91,7 @@ public class NetworkGameManager : MonoBehaviourPunCallbacks
         {
             object playerIdTeam;
 
-            if (player.CustomProperties.TryGetValue(PlayerManager.PLAYER_ID_TEAM, out playerIdTeam))
+            if (player.CustomProperties.TryGetValue(PLAYER_TEAM, out playerIdTeam))
             {
                 if((int)playerIdTeam == 0 || (int)playerIdTeam == 1)
                 {
@@ -181,7 +181,7 @@ public class NetworkGameManager : MonoBehaviourPunCallbacks
             return;
         }
 
-        if (changedProps.ContainsKey(PlayerManager.PLAYER_LOADED_LEVEL) && CheckAllPlayerLoadedLevel() && gameState == GameState.NotStarted)
+        if (changedProps.ContainsKey(PLAYER_LOADED_LEVEL) && CheckAllPlayerLoadedLevel() && gameState == GameState.Connection)
         {
             StartSelection();
             SpawnGamePlayers();
@@ -191,10 +191,10 @@ public class NetworkGameManager : MonoBehaviourPunCallbacks
 
     public override void OnRoomPropertiesUpdate(ExitGames.Client.Photon.Hashtable changedProps)
     {
-        if (changedProps.ContainsKey(PlayerManager.GAME_STATE))
+        if (changedProps.ContainsKey(GAME_STATE))
         {
             object gs;
-            if (changedProps.TryGetValue(PlayerManager.GAME_STATE, out gs))
+            if (changedProps.TryGetValue(GAME_STATE, out gs))
             {
                 gameState = (GameState)gs;
                 OnGameStateChanged.Invoke(gameState);
@@ -281,7 +281,7 @@ public class NetworkGameManager : MonoBehaviourPunCallbacks
         {
             object playerLoadedLevel;
 
-            if (player.CustomProperties.TryGetValue(PlayerManager.PLAYER_LOADED_LEVEL, out playerLoadedLevel))
+            if (player.CustomProperties.TryGetValue(PLAYER_LOADED_LEVEL, out playerLoadedLevel))
             {
                 if ((bool)playerLoadedLevel)
                 {
@@ -304,7 +304,7 @@ public class NetworkGameManager : MonoBehaviourPunCallbacks
             object playerCharacterID;
             GameObject playerCamGO = null;
 
-            if (gamePlayer.player.CustomProperties.TryGetValue(PlayerManager.PlAYER_CHARACTER_ID, out playerCharacterID))
+            if (gamePlayer.player.CustomProperties.TryGetValue(PLAYER_CHARACTER, out playerCharacterID))
             {
                 if ((int)playerCharacterID == 0)
                 {
@@ -391,7 +391,7 @@ public class NetworkGameManager : MonoBehaviourPunCallbacks
         {
             object playerIdTeam;
 
-            if (player.CustomProperties.TryGetValue(PlayerManager.PLAYER_ID_TEAM, out playerIdTeam))
+            if (player.CustomProperties.TryGetValue(PLAYER_TEAM, out playerIdTeam))
             {
                 if ((int)playerIdTeam == 0 || (int)playerIdTeam == 1)
                 {
@@ -437,7 +437,7 @@ public class NetworkGameManager : MonoBehaviourPunCallbacks
     {
         ExitGames.Client.Photon.Hashtable props = new ExitGames.Client.Photon.Hashtable
             {
-                {PlayerManager.GAME_STATE, gameState }
+                {GAME_STATE, gameState }
             };
         PhotonNetwork.CurrentRoom.SetCustomProperties(props);
     }

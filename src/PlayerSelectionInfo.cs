@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using Photon.Pun;
 using Photon.Realtime;
 using ExitGames.Client.Photon;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
 /// <summary>
 /// Lobby card for one Photon player; player must be set before Start, the game player is looked up
 /// until it exists.
@@ -81,7 +82,7 @@ public class PlayerSelectionInfo : MonoBehaviourPunCallbacks
 
     void Refresh()
     {
-        if(gamePlayer.typeSports == GamePlayer.TypeSports.None)
+        if(gamePlayer.typeSports == PlayerManager.TypeSports.NotSelected)
         {
             imageSport.enabled = false;
         }

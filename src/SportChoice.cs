@@ -67,14 +67,14 @@ public class SportChoice : MonoBehaviourPunCallbacks
         // Only the local player's choice changes the name and description text.
         if (_player == PhotonNetwork.LocalPlayer) {
             //reset le texte de la description
-            if(_sport == PlayerManager.TypeSports.None) {
+            if(_sport == PlayerManager.TypeSports.NotSelected) {
                 nameSport.text = "";
                 descriptionSport.text ="";
             }else {
                 nameSport.text = _sport.ToString();
 
                 switch (_sport) {
-                    case PlayerManager.TypeSports.None:
+                    case PlayerManager.TypeSports.NotSelected:
                         break;
                     case PlayerManager.TypeSports.Basketball:
                         descriptionSport.text = descriptionBasket;

@@ -665,7 +665,7 @@ public class SportsMan : MonoBehaviourPunCallbacks
                     return;
                 }
 
-                if (tackle == true && player.ballChild != null && player.playermanager.state == PlayerManager.State.Normal)
+                if (tackle == true && player.ballChild != null && player.playermanager.state == PlayerManager.State.None)
                 {
                     player.photonView.RPC("CmdTacklePlayer", RpcTarget.MasterClient, photonView.ViewID);
                 }
@@ -1015,7 +1015,7 @@ public class SportsMan : MonoBehaviourPunCallbacks
     [PunRPC]
     public void CmdTacklePlayer(int _idPlayer)
     {
-        if (isDodging == false && stunned == false && playermanager.state == PlayerManager.State.Normal)
+        if (isDodging == false && stunned == false && playermanager.state == PlayerManager.State.None)
         {
             PhotonView player = PhotonView.Find(_idPlayer);
             SportsMan sp = player.GetComponent<SportsMan>();

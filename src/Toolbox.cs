@@ -20,6 +20,7 @@ public class Toolbox : Singleton<Toolbox>
         AddManager<AIManager>();
         AddManager<LanguageManager>();
         AddManager<VolumeManager>();
+        AddManager<SoundManagerBis>();
     }
 
     public void AddManager<T>() where T : MonoBehaviour

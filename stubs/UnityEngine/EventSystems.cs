@@ -1,0 +1,97 @@
+// Stand-in for UnityEngine.EventSystems: pointer data, the pointer handler interfaces and
+// EventTrigger. The host's click and hover raise them through ExecuteEvents.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.EventSystems
+{
+    public class BaseEventData { }
+
+    public class PointerEventData : BaseEventData
+    {
+        public Vector2 position;
+        public GameObject pointerEnter;
+        public GameObject pointerPress;
+        public Camera pressEventCamera;
+        public Camera enterEventCamera;
+    }
+
+    public interface IEventSystemHandler { }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+
+    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
+
+    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerClickHandler
+    {
+        [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
+
+        [Serializable]
+        public class Entry
+        {
+            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+
+        public List<Entry> triggers = new List<Entry>();
+
+        void Execute(EventTriggerType id, BaseEventData data)
+        {
+            foreach (Entry e in triggers.ToArray())
+                if (e.eventID == id) e.callback.Invoke(data);
+        }
+        public void OnPointerEnter(PointerEventData eventData) => Execute(EventTriggerType.PointerEnter, eventData);
+        public void OnPointerExit(PointerEventData eventData) => Execute(EventTriggerType.PointerExit, eventData);
+        public void OnPointerClick(PointerEventData eventData) => Execute(EventTriggerType.PointerClick, eventData);
+    }
+
+    public class EventSystem : MonoBehaviour
+    {
+        public static EventSystem current { get; set; }
+        public GameObject currentSelectedGameObject { get; private set; }
+        public void SetSelectedGameObject(GameObject go) { currentSelectedGameObject = go; }
+    }
+
+    /// <summary>The host's pointer: hover and click on a UI object, as the input module would.</summary>
+    public static class ExecuteEvents
+    {
+        static Vector2 ScreenPoint(GameObject go)
+        {
+            Canvas canvas = go.GetComponentInParent<Canvas>();
+            Camera cam = canvas != null ? canvas.worldCamera : null;
+            return cam != null ? (Vector2)cam.WorldToScreenPoint(go.transform.position) : (Vector2)go.transform.position;
+        }
+
+        static PointerEventData Data(GameObject go)
+        {
+            Canvas canvas = go.GetComponentInParent<Canvas>();
+            Camera cam = canvas != null ? canvas.worldCamera : null;
+            return new PointerEventData { position = ScreenPoint(go), pointerEnter = go, pointerPress = go, pressEventCamera = cam, enterEventCamera = cam };
+        }
+
+        public static void Hover(GameObject go, bool enter)
+        {
+            PointerEventData data = Data(go);
+            foreach (var h in go.GetComponents<IEventSystemHandler>())
+            {
+                if (enter && h is IPointerEnterHandler en && ((Behaviour)h).isActiveAndEnabled) en.OnPointerEnter(data);
+                if (!enter && h is IPointerExitHandler ex && ((Behaviour)h).isActiveAndEnabled) ex.OnPointerExit(data);
+            }
+        }
+
+        /// <summary>Clicks the object: refused where an ICanvasRaycastFilter on it turns the pointer down.</summary>
+        public static bool Click(GameObject go, Vector2? at = null)
+        {
+            if (!go.activeInHierarchy) return false;
+            PointerEventData data = Data(go);
+            if (at.HasValue) data.position = at.Value;
+            foreach (var f in go.GetComponents<ICanvasRaycastFilter>())
+                if (((Behaviour)f).isActiveAndEnabled && !f.IsRaycastLocationValid(data.position, data.pressEventCamera)) return false;
+            foreach (var h in go.GetComponents<IPointerClickHandler>())
+                if (((Behaviour)h).isActiveAndEnabled) h.OnPointerClick(data);
+            return true;
+        }
+    }
+}
