@@ -68,11 +68,11 @@ namespace Example
                 case "hold": Input.Press(a[1]); break;
                 case "release": Input.Release(a[1]); break;
                 case "axis": Input.SetAxis(a[1], Number(a[2])); break;
-                case "click": With(a[1], go => { if (!ExecuteEvents.Click(go)) output.WriteLine($"{a[1]}: the click does not land"); }); break;
-                case "hover": With(a[1], go => ExecuteEvents.Hover(go, true)); break;
-                case "unhover": With(a[1], go => ExecuteEvents.Hover(go, false)); break;
-                case "type": With(a[1], go => go.GetComponent<InputField>().text = a.Count > 2 ? a[2] : ""); break;
-                case "slide": With(a[1], go => go.GetComponent<Slider>().value = Number(a[2])); break;
+                case "click": Pointer(a[1], go => { if (!ExecuteEvents.Click(go)) output.WriteLine($"{a[1]}: the click does not land"); }); break;
+                case "hover": Pointer(a[1], go => { if (!ExecuteEvents.Hover(go, true)) output.WriteLine($"{a[1]}: off the screen"); }); break;
+                case "unhover": Pointer(a[1], go => ExecuteEvents.Hover(go, false)); break;
+                case "type": Pointer(a[1], go => go.GetComponent<InputField>().text = a.Count > 2 ? a[2] : ""); break;
+                case "slide": float v = Number(a[2]); Pointer(a[1], go => go.GetComponent<Slider>().value = v); break;
                 case "room": PhotonNetwork.OtherClients.MakeRoom(a[1], int.Parse(a[2]), int.Parse(a[3])); break;
                 case "join": PhotonNetwork.OtherClients.Join(a[1]); break;
                 case "leave": PhotonNetwork.OtherClients.Leave(a[1]); break;
@@ -112,6 +112,12 @@ namespace Example
             GameObject go = Find(name, activeOnly);
             if (go == null) output.WriteLine($"no active object '{name}'");
             else act(go);
+        }
+
+        /// <summary>A pointer action on the named object, delivered in one frame.</summary>
+        void Pointer(string name, Action<GameObject> act)
+        {
+            With(name, go => { UnityPlayer.QueuePointer(() => act(go)); Frames(1); });
         }
 
         void Show()
@@ -158,8 +164,10 @@ namespace Example
 
         void Sounds()
         {
-            foreach (var s in FMODUnity.RuntimeManager.Instances.Where(s => !s.Released))
-                output.WriteLine($"  {s.Path}: {s.State} volume {s.Volume.ToString("0.##", CultureInfo.InvariantCulture)}");
+            var lines = FMODUnity.RuntimeManager.Instances.Where(s => !s.Released)
+                .Select(s => $"  {s.Path}: {s.State} volume {s.Volume.ToString("0.##", CultureInfo.InvariantCulture)}");
+            foreach (var g in lines.GroupBy(l => l))
+                output.WriteLine(g.Count() > 1 ? $"{g.Key} (x{g.Count()})" : g.Key);
         }
     }
 }

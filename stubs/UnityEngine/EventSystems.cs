@@ -71,20 +71,29 @@ namespace UnityEngine.EventSystems
             return new PointerEventData { position = ScreenPoint(go), pointerEnter = go, pointerPress = go, pressEventCamera = cam, enterEventCamera = cam };
         }
 
-        public static void Hover(GameObject go, bool enter)
+        /// <summary>The pointer only reaches what is on the screen.</summary>
+        public static bool OnScreen(GameObject go)
         {
+            Vector2 p = ScreenPoint(go);
+            return p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height;
+        }
+
+        public static bool Hover(GameObject go, bool enter)
+        {
+            if (!go.activeInHierarchy || !OnScreen(go)) return false;
             PointerEventData data = Data(go);
             foreach (var h in go.GetComponents<IEventSystemHandler>())
             {
                 if (enter && h is IPointerEnterHandler en && ((Behaviour)h).isActiveAndEnabled) en.OnPointerEnter(data);
                 if (!enter && h is IPointerExitHandler ex && ((Behaviour)h).isActiveAndEnabled) ex.OnPointerExit(data);
             }
+            return true;
         }
 
         /// <summary>Clicks the object: refused where an ICanvasRaycastFilter on it turns the pointer down.</summary>
         public static bool Click(GameObject go, Vector2? at = null)
         {
-            if (!go.activeInHierarchy) return false;
+            if (!go.activeInHierarchy || !OnScreen(go)) return false;
             PointerEventData data = Data(go);
             if (at.HasValue) data.position = at.Value;
             foreach (var f in go.GetComponents<ICanvasRaycastFilter>())

@@ -48,6 +48,10 @@ namespace UnityEngine
 
         /// <summary>Exceptions thrown by the scripts, logged as Unity would and kept for the host.</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
+        static readonly Queue<Action> pointerEvents = new Queue<Action>();
+        /// <summary>The host's pointer actions, delivered in the next frame after Start, as the event system would.</summary>
+        public static void QueuePointer(Action action) => pointerEvents.Enqueue(action);
+
         /// <summary>Set by Application.Quit: the host ends after the frame.</summary>
         public static bool QuitRequested { get; internal set; }
 
@@ -78,7 +82,7 @@ namespace UnityEngine
                 go.destroyed = true;
                 foreach (Component c in go.components) c.destroyed = true;
             }
-            objects.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); prefabs.Clear();
+            objects.Clear(); coroutines.Clear(); pointerEvents.Clear(); invokes.Clear(); destroyQueue.Clear(); prefabs.Clear();
             Exceptions.Clear();
             pendingScene = null; pendingOperation = null; activeScene = ""; activeSceneIndex = -1;
             QuitRequested = false;
@@ -187,6 +191,7 @@ namespace UnityEngine
             FMODUnity.RuntimeManager.Step();
             foreach (MonoBehaviour b in Running())
                 if (!b.started && !b.destroyed && b.isEnabled && b.gameObject.activeInHierarchy) { b.started = true; Send(b, "Start"); }
+            while (pointerEvents.Count > 0) pointerEvents.Dequeue()();
             Physics.Step();
             AI.NavMeshAgent.Step();
             Video.VideoPlayer.Step();
