@@ -158,6 +158,8 @@ namespace Example
                 case UnityEngine.Object o: return o ? o.name : "null";
                 case string s: return s;
                 case System.Collections.IEnumerable e: return "[" + string.Join(", ", e.Cast<object>().Select(Describe)) + "]";
+                case object o when o.GetType().IsSerializable && o.GetType().IsClass:
+                    return "{" + string.Join(", ", o.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Select(f => $"{f.Name}: {Describe(f.GetValue(o))}")) + "}";
                 default: return v.ToString();
             }
         }

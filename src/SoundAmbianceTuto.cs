@@ -3,8 +3,8 @@ using FMOD.Studio;
 using UnityEngine;
 
 /// <summary>
-/// Tutorial ambience on the first event, at 5% of the music volume; it is started from outside, not
-/// in Start.
+/// Tutorial ambience on the first event, at 5% of the music volume; it starts in Start, with the
+/// tutorial.
 /// </summary>
 public class SoundAmbianceTuto : MonoBehaviour
 {
@@ -49,6 +49,7 @@ public class SoundAmbianceTuto : MonoBehaviour
     {
         volumeManager = Toolbox.Instance.Get<VolumeManager>();
         setTableauSound(gameObject, soundName);
+        StartAmbianceTuto();
 
         sceneManagerBis = FindObjectOfType<SceneManagerBis>();
 

@@ -66,12 +66,18 @@ namespace UnityEngine
         {
             if (prefabs.TryGetValue(resourcePath, out GameObject go)) return go;
             if (!prefabBuilders.TryGetValue(resourcePath, out var build)) return null;
-            bool was = buildingTemplate;
-            buildingTemplate = true;
-            try { go = build(); }
-            finally { buildingTemplate = was; }
+            go = Template(build);
             go.name = resourcePath.Split('/').Last();
             return prefabs[resourcePath] = go;
+        }
+
+        /// <summary>Builds an inactive-in-effect template outside any scene, for Instantiate: a prefab, or a scene's spawn template.</summary>
+        public static GameObject Template(Func<GameObject> build)
+        {
+            bool was = buildingTemplate;
+            buildingTemplate = true;
+            try { return build(); }
+            finally { buildingTemplate = was; }
         }
 
         /// <summary>Forgets every object, scene state, timer and input: a new start.</summary>
