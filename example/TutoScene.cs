@@ -154,7 +154,7 @@ namespace Example
             Zone("ZoneEnemy", new Vector3(12, 1, 36), "tutoEnemy", tuto);
             GameObject bumper = Box("Bumper", null, new Vector3(-15, 0.5f, 10), new Vector3(3, 1, 3), true);
             bumper.AddComponent<Bumper>();
-            Box("OutsideFar", null, new Vector3(0, 5, 80), new Vector3(120, 10, 2), true, "Outside");
+            Box("OutsideFar", null, new Vector3(0, 5, 50), new Vector3(120, 10, 8), true, "Outside");
             Box("Gap", null, new Vector3(-15, 0.5f, 30), new Vector3(6, 1, 6), true, "Gap");
             Box("RideWall", null, new Vector3(-30, 3, 20), new Vector3(1, 6, 30), false, "WallRide");
 

@@ -246,7 +246,7 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = -1) =>
             Raycast(origin, direction, out _, maxDistance, layerMask);
 
-        /// <summary>Every collider box the ray meets within the distance, with point, normal and distance.</summary>
+        /// <summary>Every collider box the ray meets within the distance, with point, normal and distance; not those it starts in.</summary>
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = -1)
         {
             direction = direction.normalized;
@@ -256,6 +256,7 @@ namespace UnityEngine
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 Bounds b = c.bounds;
+                if (b.Contains(origin)) continue; // as in Unity, a ray does not see a collider it starts in
                 float tMin = 0, tMax = maxDistance;
                 int axis = -1; float sign = 0;
                 bool miss = false;
