@@ -102,6 +102,17 @@ namespace Example
             baseGo.AddComponent<Tuto_Base_FX>();
 
             GameObject playerGo = TutoPlayer("Player", Vector3.zero, ballGo, chargingBase, camera);
+            // The sport variants of the player, kept inactive beside it.
+            foreach (var (name, sport) in new[] { ("PlayerBasketball", typeof(BasketballPlayer_Offline)), ("PlayerFootball", typeof(FootballPlayer_Offline)), ("PlayerRugby", typeof(RugbymanPlayer_Offline)) })
+            {
+                GameObject variant = TutoPlayer(name, new Vector3(-6, 0, 0), ballGo, chargingBase, camera);
+                PlayerTuto variantPlayer = variant.GetComponent<PlayerTuto>();
+                variantPlayer.vcamFreeLook.transform.SetParent(variant.transform);
+                variantPlayer.cam.transform.SetParent(variant.transform);
+                variantPlayer.targetAim.transform.SetParent(variant.transform);
+                variant.AddComponent(sport);
+                variant.SetActive(false);
+            }
 
             GameObject goal = Box("Goal", null, new Vector3(0, 2, 38), new Vector3(10, 4, 2), true, "Goal");
             goal.AddComponent<GoalTuto>().baseLightSystem = baseLight;
@@ -226,9 +237,9 @@ namespace Example
             Set(player, "respawnPoint", Point("PlayerRespawn", position).gameObject);
             Set(player, "slopeForce", 5f);
             Set(player, "slopeForceRayLength", 1.5f);
-            // The free-look rig stays where the camera is; the ball-lock rig waits inactive.
+            // The free-look rig looks down the course from its middle; the ball-lock rig waits inactive.
             GameObject freeLook = Obj("VcamFreeLook", null, typeof(CinemachineVirtualCamera), typeof(CinemachinePOV));
-            freeLook.transform.position = camera.transform.position;
+            freeLook.transform.position = new Vector3(6, 4, 16);
             player.vcamFreeLook = freeLook;
             player.cam = Obj("VcamBallLock", null, typeof(CinemachineVirtualCamera));
             player.cam.SetActive(false);

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.AI: NavMeshAgent moves its object straight toward the destination at
-// its speed unless stopped; OffMeshLink holds its transforms.
+// its speed unless stopped, keeping its height, as on a flat navmesh; OffMeshLink holds its
+// transforms.
 using System.Linq;
 
 namespace UnityEngine.AI
@@ -25,6 +26,7 @@ namespace UnityEngine.AI
                 a.velocity = Vector3.zero;
                 if (!a.enabled || a.isStopped || !a.hasTarget) continue;
                 Vector3 to = a.target - a.transform.position;
+                to.y = 0; // the agent walks on the navmesh: it keeps its height
                 if (to.magnitude <= a.stoppingDistance) continue;
                 Vector3 step = Vector3.ClampMagnitude(to, a.speed * Time.deltaTime);
                 a.transform.position += step;
