@@ -41,7 +41,6 @@ namespace Example
             Set(ambiance.GetComponent<SoundAmbianceMenu>(), "gameObject", ambiance);
 
             Transform canvas = Canvas("MenuCanvas");
-            canvas.localPosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
             canvas.gameObject.SetActive(false);
 
             GameObject video = Obj("IntroVideo", null, typeof(VideoPlayer), typeof(DisplayMenu));

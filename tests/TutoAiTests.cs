@@ -4,31 +4,6 @@ using Xunit;
 
 public class TutoAiTests : TutoTest
 {
-    static GameObject Ai => Tuto.IAtuto;
-    static AIManager AiManager => Toolbox.Instance.Get<AIManager>();
-
-    /// <summary>Opens the way (the door's rule is tested elsewhere) and walks into the AI's area; with the ball,
-    /// past the respawn zones, which would take it.</summary>
-    void EnterEnemyZone(bool withBall, bool keepRunning = false)
-    {
-        if (withBall) HoldUntil("K_MainVertical", 1, () => Ball.CheckIfPlayerHasBall(PlayerGo));
-        ToSecondLane();
-        foreach (string name in new[] { "Door", "ZoneCheckBasics", "ZoneAIRespawn", "ZoneBasicsRespawn" })
-            if (withBall || name == "Door") Find(name).SetActive(false);
-        if (!keepRunning) HoldUntil("K_MainVertical", 1, () => Step == "tutoEnemy");
-        else for (Run("axis K_MainVertical 1"); Step != "tutoEnemy";) Run("frames 1");
-    }
-
-    /// <summary>Runs round a circle beyond the AI's zone, for that long: the AI, slower, never catches up.</summary>
-    void RunInCircles(float seconds, float from = 0)
-    {
-        for (int i = 0; i < seconds * 60; i++)
-        {
-            float a = -(from + i * Time.FrameTime) * 1.2f;
-            Run($"axis K_MainHorizontal {Mathf.Cos(a)}", $"axis K_MainVertical {Mathf.Sin(a)}", "frames 1");
-        }
-        Run("axis K_MainHorizontal 0", "axis K_MainVertical 0");
-    }
 
     /// <summary>Runs back down the course until facing it, so that the ball is on the far side from the AI.</summary>
     void TurnAround()
@@ -113,20 +88,8 @@ public class TutoAiTests : TutoTest
         Assert.Equal("tutoTeamMates", Step);
         Assert.Equal(AIManager.StateAITuto.TeamMate, AiManager.stateAI);
 
-        // The pass: from 12 m behind the teammate, thrown ahead; the AI (nearer) takes it, aims
-        // 0.5 s and passes back.
-        for (int i = 0; i < 600; i++)
-        {
-            Vector3 to = Ai.transform.position - new Vector3(0, 0, 12) - PlayerGo.transform.position;
-            to.y = 0;
-            if (to.magnitude < 0.5f) break;
-            Run($"axis K_MainHorizontal {-to.x / to.magnitude}", $"axis K_MainVertical {to.z / to.magnitude}", "frames 1");
-        }
-        Run("axis K_MainHorizontal 0", "axis K_MainVertical 0", "wait 0.6");
-        Shoot();
-        for (int i = 0; i < 600 && !Tuto.passTheBallDone; i++) Run("frames 1");
+        PassToTheTeammate();
         Assert.True(Tuto.passTheBallDone);
-        Run("frames 1");
         Assert.Equal("tutoSkills", Step);
     }
 }

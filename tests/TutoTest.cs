@@ -35,6 +35,56 @@ public abstract class TutoTest : HostTest
 
     protected void Shoot() => Run("axis LT_Button 1", "frames 2", "axis RT_Button 1", "frames 1", "axis RT_Button 0", "axis LT_Button 0");
 
+    /// <summary>Opens the way (the door's rule is tested elsewhere) and walks into the AI's area; with the ball,
+    /// past the respawn zones, which would take it.</summary>
+    protected void EnterEnemyZone(bool withBall, bool keepRunning = false)
+    {
+        if (withBall) HoldUntil("K_MainVertical", 1, () => Ball.CheckIfPlayerHasBall(PlayerGo));
+        ToSecondLane();
+        foreach (string name in new[] { "Door", "ZoneCheckBasics", "ZoneAIRespawn", "ZoneBasicsRespawn" })
+            if (withBall || name == "Door") Find(name).SetActive(false);
+        if (!keepRunning) HoldUntil("K_MainVertical", 1, () => Step == "tutoEnemy");
+        else for (Run("axis K_MainVertical 1"); Step != "tutoEnemy";) Run("frames 1");
+    }
+
+    /// <summary>Runs round a circle beyond the AI's zone, for that long: the AI, slower, never catches up.</summary>
+    protected void RunInCircles(float seconds, float from = 0)
+    {
+        for (int i = 0; i < seconds * 60; i++)
+        {
+            float a = -(from + i * Time.FrameTime) * 1.2f;
+            Run($"axis K_MainHorizontal {Mathf.Cos(a)}", $"axis K_MainVertical {Mathf.Sin(a)}", "frames 1");
+        }
+        Run("axis K_MainHorizontal 0", "axis K_MainVertical 0");
+    }
+
+    protected static GameObject Ai => Tuto.IAtuto;
+    protected static AIManager AiManager => Toolbox.Instance.Get<AIManager>();
+
+    /// <summary>Keeps the ball from the AI for 15 s, then passes to it and gets it back: the skills step.</summary>
+    protected void ReachSkillsStep()
+    {
+        EnterEnemyZone(true, true);
+        RunInCircles(15.2f);
+        PassToTheTeammate();
+    }
+
+    /// <summary>From 12 m behind the teammate, throws ahead: the AI (nearer) takes it, aims 0.5 s and passes back.</summary>
+    protected void PassToTheTeammate()
+    {
+        for (int i = 0; i < 600; i++)
+        {
+            Vector3 to = Ai.transform.position - new Vector3(0, 0, 12) - PlayerGo.transform.position;
+            to.y = 0;
+            if (to.magnitude < 0.5f) break;
+            Run($"axis K_MainHorizontal {-to.x / to.magnitude}", $"axis K_MainVertical {to.z / to.magnitude}", "frames 1");
+        }
+        Run("axis K_MainHorizontal 0", "axis K_MainVertical 0", "wait 0.6");
+        Shoot();
+        for (int i = 0; i < 600 && !Tuto.passTheBallDone; i++) Run("frames 1");
+        Run("frames 1");
+    }
+
     /// <summary>Crosses over to the second lane (the horizontal axis runs to -x).</summary>
     protected void ToSecondLane() => HoldUntil("K_MainHorizontal", -1, () => PlayerGo.transform.position.x > 9);
 }

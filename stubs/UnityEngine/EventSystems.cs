@@ -57,17 +57,21 @@ namespace UnityEngine.EventSystems
     /// <summary>The host's pointer: hover and click on a UI object, as the input module would.</summary>
     public static class ExecuteEvents
     {
-        static Vector2 ScreenPoint(GameObject go)
+        static Camera EventCamera(GameObject go)
         {
             Canvas canvas = go.GetComponentInParent<Canvas>();
-            Camera cam = canvas != null ? canvas.worldCamera : null;
+            return canvas != null && canvas.renderMode != RenderMode.ScreenSpaceOverlay ? canvas.worldCamera : null;
+        }
+
+        static Vector2 ScreenPoint(GameObject go)
+        {
+            Camera cam = EventCamera(go);
             return cam != null ? (Vector2)cam.WorldToScreenPoint(go.transform.position) : (Vector2)go.transform.position;
         }
 
         static PointerEventData Data(GameObject go)
         {
-            Canvas canvas = go.GetComponentInParent<Canvas>();
-            Camera cam = canvas != null ? canvas.worldCamera : null;
+            Camera cam = EventCamera(go);
             return new PointerEventData { position = ScreenPoint(go), pointerEnter = go, pointerPress = go, pressEventCamera = cam, enterEventCamera = cam };
         }
 

@@ -37,7 +37,8 @@ namespace UnityEngine
 
         public static bool anyKey => held.Count > 0;
         public static bool anyKeyDown => down.Count > 0;
-        public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0;
+        /// <summary>A virtual input is an axis and a button at once: a held button reads as 1 where no axis value is set.</summary>
+        public static float GetAxis(string name) => axes.TryGetValue(name, out float v) && v != 0 ? v : held.Contains(name) ? 1 : 0;
         public static float GetAxisRaw(string name) { float v = GetAxis(name); return v > 0 ? 1 : v < 0 ? -1 : 0; }
         public static bool GetButton(string name) => held.Contains(name);
         public static bool GetButtonDown(string name) => down.Contains(name);

@@ -1,0 +1,96 @@
+using FMOD.Studio;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class TutoSkillsTests : TutoTest
+{
+    static PlayerManager Manager => PlayerGo.GetComponent<PlayerManager>();
+
+    void ChooseClass(string button)
+    {
+        Run("press Info", "frames 1");
+        Assert.True(Find("ClassPanel").activeSelf);
+        Assert.Equal(CursorLockMode.None, Cursor.lockState);
+        Run($"click {button}", "frames 1");
+        Assert.False(Find("ClassPanel").activeSelf);
+    }
+
+    [Fact]
+    public void BasketballActiveMakesTackleFailThenCoolsDownAndCompletesTheStep()
+    {
+        ReachSkillsStep();
+        Assert.Equal("tutoSkills", Step);
+        ChooseClass("BasketballClass");
+        Assert.Equal(PlayerManager.TypeSports.Basketball, Manager.typeSport);
+        Assert.IsType<BasketSkillOffline>(Player.skill);
+
+        Assert.True(Ball.CheckIfPlayerHasBall(PlayerGo));
+        Run("press Y_Button", "frames 1");
+        Assert.Equal("tutoFreeTry", Step);
+        Assert.Equal(AIManager.StateAITuto.FreeTry, AiManager.stateAI);
+        Assert.True(Manager.activSkill);
+        Assert.Equal(PlayerManager.State.Invulnerable, Manager.state);
+        Assert.True(AiManager.failedTackle);
+
+        Run("wait 2.1");
+        Assert.False(Manager.activSkill);
+        Run("wait 10");
+        Assert.Equal(0.5f, Find("SkillFill").GetComponent<Image>().fillAmount, 1);
+        Assert.Equal("9", Find("SkillCount").GetComponent<Text>().text);
+        Run("wait 10.1");
+        Assert.Equal(PLAYBACK_STATE.PLAYING, Sound("event:/Player/ReadyForUlt").State);
+        Assert.True(Player.skill.canUseSkill);
+    }
+
+    [Fact]
+    public void SkillWhoseConditionFailsDoesNothing()
+    {
+        ReachSkillsStep();
+        ChooseClass("RugbyClass");
+        Assert.Equal(PlayerManager.TypeSports.Rugby, Manager.typeSport);
+        Run("press Y_Button", "frames 1");
+        Assert.False(Manager.activSkill);
+        Assert.True(Player.skill.canUseSkill);
+    }
+
+    [Fact]
+    public void RugbyRushesWhenRunningWithoutTheBall()
+    {
+        ReachSkillsStep();
+        ChooseClass("RugbyClass");
+        Shoot();
+        Run("axis K_MainVertical 1", "wait 1.6", "press Y_Button");
+        Assert.True(Manager.activSkill);
+        Assert.True(Player.tackleRugbyman);
+        Run("wait 0.9");
+        Assert.False(Manager.activSkill);
+        Assert.False(Player.tackleRugbyman);
+    }
+
+    [Fact]
+    public void FootballOpensTheCatchSphereWithoutTheBall()
+    {
+        ReachSkillsStep();
+        ChooseClass("FootballClass");
+        SphereCollider sphere = PlayerGo.GetComponent<SphereCollider>();
+        Run("press Y_Button", "frames 1");
+        Assert.False(sphere.enabled);
+
+        Shoot();
+        Run("wait 0.5", "press Y_Button", "frames 1");
+        Assert.True(sphere.enabled);
+        Run("wait 1.1");
+        Assert.False(sphere.enabled);
+    }
+
+    [Fact]
+    public void SportVariantsCarryTheirSkill()
+    {
+        Find("Player").SetActive(false);
+        Find("PlayerRugby").SetActive(true);
+        Run("frames 1");
+        Assert.Equal(PlayerManager.TypeSports.Rugby, Find("PlayerRugby").GetComponent<PlayerManager>().typeSport);
+        Assert.NotNull(Find("PlayerRugby").GetComponent<RugbymanSkillOffline>());
+    }
+}
