@@ -100,11 +100,13 @@ namespace Example
             else player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { key, value } });
         }
 
-        /// <summary>The object of that name: an active one first, else (where allowed) any.</summary>
+        /// <summary>The object of that name: an active one first, else (where allowed) any; failing a name,
+        /// the active button that shows that text, as a list entry does.</summary>
         public static GameObject Find(string name, bool activeOnly = true)
         {
             var all = UnityPlayer.LiveObjects().Where(o => o.name == name).ToList();
-            return all.FirstOrDefault(o => o.activeInHierarchy) ?? (activeOnly ? null : all.FirstOrDefault());
+            return all.FirstOrDefault(o => o.activeInHierarchy) ?? (activeOnly ? null : all.FirstOrDefault())
+                ?? UnityPlayer.LiveObjects().FirstOrDefault(o => o.activeInHierarchy && o.GetComponent<Button>() != null && o.GetComponentInChildren<Text>()?.text == name);
         }
 
         void With(string name, Action<GameObject> act, bool activeOnly = true)

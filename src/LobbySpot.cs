@@ -1,6 +1,7 @@
 using Photon.Pun;
 using Photon.Realtime;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// Base spot. Spots with idTeam -1 hold players who have no team.
@@ -24,9 +25,13 @@ public class LobbySpot : MonoBehaviourPunCallbacks
         
     }
 
+    /// <summary>
+    /// The spot's child Text shows the player's nickname, or nothing when the spot is free.
+    /// </summary>
     public virtual void SetPlayer(Player _player)
     {
         player = _player;
+        GetComponentInChildren<Text>(true).text = _player != null ? _player.NickName : "";
     }
 
     /// <summary>
@@ -37,8 +42,16 @@ public class LobbySpot : MonoBehaviourPunCallbacks
         return player == null;
     }
 
+    /// <summary>
+    /// A click on a free spot of a team with room publishes that team for the local player.
+    /// </summary>
     public virtual void OnSpotClicked()
     {
+        LobbySpotManager manager = GetComponentInParent<LobbySpotManager>();
+        if (IsEmpty() && manager.IsTeamValid(idTeam))
+        {
+            manager.SetPlayerTeamHacktable(PhotonNetwork.LocalPlayer, idTeam);
+        }
     }
 
     public virtual void SetReady(bool _ready)

@@ -145,7 +145,7 @@ public class LobbySpotManager : MonoBehaviour
         return false;
     }
 
-    private void OnReadyClicked(bool _value)
+    public void OnReadyClicked(bool _value)
     {
         // The argument is not used. Each call flips the stored flag and publishes it.
         isReady = !isReady;

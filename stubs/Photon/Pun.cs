@@ -225,7 +225,7 @@ namespace Photon.Pun
         public static class OtherClients
         {
             /// <summary>A room made by other players appears in the lobby's list.</summary>
-            public static void MakeRoom(string name, int count, int max)
+            public static Room MakeRoom(string name, int count, int max)
             {
                 var room = new Room { Name = name, MaxPlayers = (byte)max };
                 for (int i = 1; i <= count; i++)
@@ -233,6 +233,7 @@ namespace Photon.Pun
                 room.MasterClientId = count > 0 ? 1 : 0;
                 rooms.Add(room);
                 if (InLobby) Answer(t => t.OnRoomListUpdate(new List<RoomInfo> { room }));
+                return room;
             }
 
             public static Player Find(string nick) => CurrentRoom?.Players.Values.FirstOrDefault(p => p.NickName == nick);

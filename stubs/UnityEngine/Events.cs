@@ -13,19 +13,23 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
-        internal List<(Object target, string method)> persistent = new List<(Object, string)>();
+        internal List<(Object target, string method, object argument)> persistent = new List<(Object, string, object)>();
         internal List<Delegate> listeners = new List<Delegate>();
 
-        /// <summary>A listener as the scene file holds it: the method of that name on the target, with the event's argument if it takes one.</summary>
-        public void AddPersistentListener(Object target, string method) => persistent.Add((target, method));
+        /// <summary>A listener as the scene file holds it: the method of that name on the target, with the
+        /// static argument given, else with the event's argument if it takes one.</summary>
+        public void AddPersistentListener(Object target, string method, object argument = null) => persistent.Add((target, method, argument));
         public void RemoveAllListeners() => listeners.Clear();
         public int GetPersistentEventCount() => persistent.Count;
 
         protected void Raise(params object[] args)
         {
-            foreach (var (target, method) in persistent.ToList())
-                if (target is MonoBehaviour m && target) UnityPlayer.Send(m, method, args);
-                else if (target is GameObject go && target && method == "SetActive") go.SetActive((bool)args[0]);
+            foreach (var (target, method, argument) in persistent.ToList())
+            {
+                object[] call = argument != null ? new[] { argument } : args;
+                if (target is MonoBehaviour m && target) UnityPlayer.Send(m, method, call);
+                else if (target is GameObject go && target && method == "SetActive") go.SetActive((bool)call[0]);
+            }
             foreach (Delegate d in listeners.ToList())
             {
                 try { d.DynamicInvoke(args); }
@@ -36,7 +40,7 @@ namespace UnityEngine.Events
         internal UnityEventBase CloneMapped(Dictionary<object, object> map)
         {
             var copy = (UnityEventBase)MemberwiseClone();
-            copy.persistent = persistent.Select(p => ((Object)UnityPlayer.MapValue(p.target, map), p.method)).ToList();
+            copy.persistent = persistent.Select(p => ((Object)UnityPlayer.MapValue(p.target, map), p.method, p.argument)).ToList();
             copy.listeners = new List<Delegate>(listeners);
             return copy;
         }
