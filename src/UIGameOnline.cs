@@ -15,7 +15,7 @@ public class UIGameOnline : MonoBehaviour
     public GameObject OptionsPortatives;
     public bool OptionsAreShown;
 
-    private bool isVisible;
+    private bool isVisible = true;
 
     /// <summary>
     /// Runs in Awake so the waiting panel is shown before any state event arrives.

@@ -255,9 +255,13 @@ namespace Photon.Pun
                 if (p == null || p.IsLocal) { Debug.LogError($"no other player '{nick}' in the room"); return; }
                 Room room = CurrentRoom;
                 room.Players.Remove(p.ActorNumber);
-                foreach (PhotonView v in UnityEngine.Object.FindObjectsOfType<PhotonView>())
-                    if (v.Owner == p && v.instantiated) UnityEngine.Object.Destroy(v.gameObject);
                 Answer(t => t.OnPlayerLeftRoom(p));
+                // The server drops the leaver's objects once the callbacks have seen them.
+                Later(() =>
+                {
+                    foreach (PhotonView v in UnityEngine.Object.FindObjectsOfType<PhotonView>())
+                        if (v.Owner == p && v.instantiated) UnityEngine.Object.Destroy(v.gameObject);
+                });
                 if (room.MasterClientId == p.ActorNumber)
                 {
                     room.MasterClientId = room.Players.Keys.Min();

@@ -287,6 +287,9 @@ namespace UnityEngine
         public bool applyRootMotion;
 
         public void AddAnimationEvent(string parameter, string message, float delay) => events.Add((parameter, message, delay));
+        /// <summary>A clip that animates a script's field: the change is made on the animated object after the delay.</summary>
+        public void AddAnimatedField(string parameter, Action<GameObject> change, float delay) => curves.Add((parameter, change, delay));
+        List<(string parameter, Action<GameObject> change, float delay)> curves = new List<(string, Action<GameObject>, float)>();
 
         public void SetBool(string name, bool value)
         {
@@ -307,22 +310,25 @@ namespace UnityEngine
         {
             foreach (var e in events.Where(e => e.parameter == parameter))
                 AnimationEvents.Schedule(this, e.message, e.delay);
+            foreach (var c in curves.Where(c => c.parameter == parameter))
+                AnimationEvents.Schedule(this, null, c.delay, c.change);
         }
     }
 
     /// <summary>The runner of the Animator's registered events: a hidden script on the same object.</summary>
     internal static class AnimationEvents
     {
-        static readonly List<(Animator animator, string message, float at)> pending = new List<(Animator, string, float)>();
+        static readonly List<(Animator animator, string message, float at, Action<GameObject> change)> pending = new List<(Animator, string, float, Action<GameObject>)>();
         internal static void Reset() => pending.Clear();
-        internal static void Schedule(Animator a, string message, float delay) => pending.Add((a, message, Time.time + delay));
+        internal static void Schedule(Animator a, string message, float delay, Action<GameObject> change = null) => pending.Add((a, message, Time.time + delay, change));
         internal static void Run()
         {
             foreach (var p in pending.ToList())
             {
                 if (p.at > Time.time) continue;
                 pending.Remove(p);
-                if (p.animator && p.animator.enabled && p.animator.gameObject.activeInHierarchy) p.animator.gameObject.SendMessage(p.message);
+                if (!p.animator || !p.animator.enabled || !p.animator.gameObject.activeInHierarchy) continue;
+                if (p.change != null) p.change(p.animator.gameObject); else p.animator.gameObject.SendMessage(p.message);
             }
         }
     }

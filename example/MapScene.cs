@@ -1,0 +1,301 @@
+// The map scenes Arena (4) and Stadium (5), one builder: a field along z with team 0's spawns at
+// its south end and team 1's at the north, the ball's spawn in the middle, the match manager and the
+// match canvas (waiting, selection, in game, end, options). Also the match prefabs under their
+// Resources paths: the game player, the spectator, the sports men and the ball.
+using System;
+using Cinemachine;
+using Photon.Pun;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Example
+{
+    public static partial class Scenes
+    {
+        public static readonly string[] TimeSounds = { "event:/Match/ChooseSkill", "event:/Match/Start", "event:/Match/BallDischarge" };
+
+        static void RegisterMatchPrefabs()
+        {
+            UnityPlayer.RegisterPrefab("Prefabs/NetworkGamePlayer", () => Obj("NetworkGamePlayer", null, typeof(PhotonView), typeof(GamePlayer)));
+            UnityPlayer.RegisterPrefab("Prefabs/NetworkGameSpectator", () => Obj("NetworkGameSpectator", null, typeof(PhotonView), typeof(GameSpectator)));
+            UnityPlayer.RegisterPrefab("Prefabs/NetworkPlayerCam(M)", () => SportsManPrefab(false));
+            UnityPlayer.RegisterPrefab("Prefabs/NetworkPlayerCam(F)", () => SportsManPrefab(true));
+            UnityPlayer.RegisterPrefab("Prefabs/NetworkPlayerCam", () => SportsManPrefab(false));
+            UnityPlayer.RegisterPrefab("Prefabs/Ball", BallPrefab);
+        }
+
+        static void Map()
+        {
+            Camera camera = MainCamera();
+            camera.gameObject.AddComponent<CameraListner>();
+            Transform camSpawn = Point("PosCamSpawn", new Vector3(0, 12, -40));
+            camSpawn.rotation = Quaternion.Euler(15, 0, 0);
+            Transform camWait = Point("PosCamWaitRespawn", new Vector3(0, 40, 0));
+            camWait.rotation = Quaternion.Euler(90, 0, 0);
+            Box("Ground", null, new Vector3(0, -0.5f, 0), new Vector3(80, 1, 100), false, "Ground").layer = LayerMask.NameToLayer("Terrain");
+
+            GameObject managerGo = Obj("NetworkGameManager", null, typeof(CountdownTimer), typeof(SoundPlayer), typeof(NetworkGameManager));
+            managerGo.GetComponent<SoundPlayer>().soundName = PlayerSounds;
+            NetworkGameManager manager = managerGo.GetComponent<NetworkGameManager>();
+            manager.MainCam = camera;
+            manager.posCamSpawn = camSpawn.gameObject;
+            manager.posCamWaitRespawn = camWait.gameObject;
+            manager.spawnBallPos = Point("SpawnBall", new Vector3(0, 1, 0));
+            manager.ballPrefab = UnityPlayer.Prefab("Prefabs/Ball");
+            manager.timerSelection = 15;
+            manager.timerCountDown = 5;
+            manager.timerMatch = 60;
+            manager.timerEnd = 10;
+            manager.spawns = new SpawnTeam[2];
+            for (int team = 0; team < 2; team++)
+            {
+                SpawnTeam spawn = Obj("SpawnTeam" + team, null, typeof(SpawnTeam)).GetComponent<SpawnTeam>();
+                for (int i = 0; i < 3; i++)
+                {
+                    spawn.spawnPos[i] = Point($"Spawn{team}_{i + 1}", new Vector3(-6 + 6 * i, 0, team == 0 ? -30 : 30));
+                    spawn.spawnPos[i].rotation = Quaternion.Euler(0, team == 0 ? 0 : 180, 0);
+                }
+                manager.spawns[team] = spawn;
+            }
+            manager.previewManager = UnityPlayer.Template(() =>
+            {
+                GameObject go = Obj("PreviewCharacterManager", null, typeof(PreviewCharacterManager));
+                go.GetComponent<PreviewCharacterManager>().previewPrefab = UnityPlayer.Template(PreviewPrefab);
+                return go;
+            });
+            Obj("SoundTime", null, typeof(SoundTime)).GetComponent<SoundTime>().soundName = TimeSounds;
+
+            MatchCanvas(manager);
+        }
+
+        static void MatchCanvas(NetworkGameManager manager)
+        {
+            Transform canvas = Canvas("MatchCanvas");
+            UIGameOnline ui = canvas.gameObject.AddComponent<UIGameOnline>();
+            ui.WaitingPanel = Panel("WaitingPanel", canvas, true);
+            Label("WaitingText", ui.WaitingPanel.transform, "waiting");
+            ui.Blur = Ui("Blur", canvas, typeof(Image));
+
+            ui.SelectionPanel = Panel("SelectionPanel", canvas, false);
+            TimerText("SelectionTimer", ui.SelectionPanel.transform, new Vector2(0, 480));
+            SelectionPanel(ui.SelectionPanel);
+
+            ui.InGamePanel = Panel("InGamePanel", canvas, false);
+            TimerText("MatchTimer", ui.InGamePanel.transform, new Vector2(0, 480));
+            GameObject countDown = Ui("CountDownPanel", ui.InGamePanel.transform, typeof(CountDownPanel));
+            countDown.GetComponent<CountDownPanel>().countdown = manager.GetComponent<CountdownTimer>();
+            countDown.GetComponent<CountDownPanel>().textValue = Label("CountDownText", countDown.transform, null);
+
+            ui.EndGamePanel = Panel("EndGamePanel", canvas, false);
+            VictoryDisplay victory = ui.EndGamePanel.AddComponent<VictoryDisplay>();
+            victory.RedBackground = Ui("RedBackground", ui.EndGamePanel.transform, typeof(Image));
+            victory.GreenBackground = Ui("GreenBackground", ui.EndGamePanel.transform, typeof(Image));
+            victory.DrawBackground = Ui("DrawBackground", ui.EndGamePanel.transform, typeof(Image));
+            foreach (GameObject background in new[] { victory.RedBackground, victory.GreenBackground, victory.DrawBackground }) background.SetActive(false);
+            victory.playerStatsContent = Ui("PlayerStatsContent", ui.EndGamePanel.transform);
+            victory.playerStatPrefab = UnityPlayer.Template(StatCard);
+
+            // The options, opened with Escape: one MenuManager on each button, as in the menu.
+            ui.OptionsPortatives = Panel("OptionsPortatives", canvas, false);
+            Button backToLobby = MenuButton("BackToLobby", ui.OptionsPortatives.transform, "backToLobby", new Vector2(-400, 300));
+            Button controls = MenuButton("Controls", ui.OptionsPortatives.transform, "controls", new Vector2(0, 300));
+            Button volume = MenuButton("Volume", ui.OptionsPortatives.transform, "volume", new Vector2(400, 300));
+            GameObject controlsPanel = Panel("ControlsPanel", ui.OptionsPortatives.transform, true);
+            Label("ControllerText", controlsPanel.transform, "controllerLayout");
+            GameObject volumePanel = Panel("VolumePanel", ui.OptionsPortatives.transform, false);
+            VolumeSliderObj("MusicSlider", volumePanel.transform, "musicVolume", new Vector2(0, 100), "SetVolumeMusic");
+            VolumeSliderObj("EffectsSlider", volumePanel.transform, "effectsVolume", new Vector2(0, -100), "SetVolumeVFX");
+            foreach (Button b in new[] { backToLobby, controls, volume })
+            {
+                MenuManager m = b.gameObject.AddComponent<MenuManager>();
+                m.Controls = controlsPanel; m.Volume = volumePanel;
+                b.onClick.AddPersistentListener(m, "MenuOptions");
+            }
+        }
+
+        static void TimerText(string name, Transform parent, Vector2 position)
+        {
+            Text text = Label(name, parent, null);
+            text.transform.localPosition = position;
+            TimerDisplay timer = text.gameObject.AddComponent<TimerDisplay>();
+            timer.feedBack = true;
+            timer.secondsFeedBackBegin = 5;
+            timer.scaleMin = Vector3.one;
+            timer.scaleMax = Vector3.one * 1.5f;
+            timer.colorFeedBack = Color.red;
+        }
+
+        static readonly string[] SportNames = { "Basketball", "Football", "Rugby" };
+
+        static Sprite[] SportIcons(bool withNone)
+        {
+            var icons = new Sprite[withNone ? 4 : 3];
+            for (int i = 0; i < icons.Length; i++) icons[i] = new Sprite { name = withNone && i == 0 ? "NoSport" : SportNames[i - (withNone ? 1 : 0)] + "Icon" };
+            return icons;
+        }
+
+        static AnimButtonScale Scaled(GameObject go)
+        {
+            AnimButtonScale anim = go.AddComponent<AnimButtonScale>();
+            anim.scaleSelected = Vector3.one * 1.2f;
+            anim.scaleHighlighted = Vector3.one * 1.1f;
+            anim.scaleDisable = Vector3.one * 0.8f;
+            return anim;
+        }
+
+        /// <summary>The sport buttons with their skill info on hover, the character buttons and the players' cards.</summary>
+        static void SelectionPanel(GameObject panel)
+        {
+            SelectionAbilitesPanel abilities = panel.AddComponent<SelectionAbilitesPanel>();
+            abilities.playerChoice = Ui("PlayerChoice", panel.transform);
+            abilities.playersInfoContent = Ui("PlayersInfoContent", panel.transform);
+            abilities.playersInfoContent.transform.localPosition = new Vector3(-600, 0, 0);
+            abilities.spectatorInfoContent = Ui("SpectatorInfoContent", panel.transform);
+            abilities.prefabsPlayerSelectionInfo = UnityPlayer.Template(() =>
+            {
+                GameObject card = Ui("PlayerSelectionInfo", null, typeof(Animator), typeof(PlayerSelectionInfo));
+                PlayerSelectionInfo info = card.GetComponent<PlayerSelectionInfo>();
+                info.nameLabel = Label("PlayerNameText", card.transform, null);
+                info.imageSport = Ui("SportIcon", card.transform, typeof(Image)).GetComponent<Image>();
+                info.imagePlayer = Ui("PlayerPreview", card.transform, typeof(RawImage)).GetComponent<RawImage>();
+                info.icons = SportIcons(true);
+                return card;
+            });
+
+            GameObject sports = Ui("SportChoice", abilities.playerChoice.transform, typeof(SportChoice));
+            SportChoice choice = sports.GetComponent<SportChoice>();
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject go = Ui(SportNames[i] + "Sport", sports.transform);
+                go.transform.localPosition = new Vector3(-200 + 200 * i, 200, 0);
+                Scaled(go);
+                Button button = MenuButton(SportNames[i] + "Button", go.transform, SportNames[i].ToLowerInvariant() + "Class", Vector2.zero);
+                SportButton sport = go.AddComponent<SportButton>();
+                sport.typeSports = (PlayerManager.TypeSports)(i + 1);
+                sport.iconSport = button.GetComponent<Image>();
+                sport.colorTeamate = Color.grey;
+                sport.colorLocalPlayer = Color.yellow;
+                Skill_Menu skillMenu = go.AddComponent<Skill_Menu>();
+                skillMenu.skillsToShow = Panel(SportNames[i] + "SkillInfo", go.transform, false);
+                Label(SportNames[i] + "SkillInfoText", skillMenu.skillsToShow.transform, new[] { "basketSkill", "footballSkill", "rugbySkill" }[i]);
+                EventTrigger trigger = button.gameObject.AddComponent<EventTrigger>();
+                foreach (var (id, method) in new[] { (EventTriggerType.PointerEnter, "ShowSkillInfo"), (EventTriggerType.PointerExit, "HideSkillInfo") })
+                {
+                    var entry = new EventTrigger.Entry { eventID = id };
+                    entry.callback.AddPersistentListener(skillMenu, method);
+                    trigger.triggers.Add(entry);
+                }
+            }
+            choice.nameSport = Label("SportName", sports.transform, null);
+            choice.descriptionSport = Label("SportDescription", sports.transform, null);
+
+            CharacterChoice character = Ui("CharacterChoice", abilities.playerChoice.transform, typeof(CharacterChoice)).GetComponent<CharacterChoice>();
+            character.ManButton = MenuButton("ManButton", character.transform, "man", new Vector2(-150, -300));
+            character.WomanButton = MenuButton("WomanButton", character.transform, "woman", new Vector2(150, -300));
+            Scaled(character.ManButton.gameObject);
+            Scaled(character.WomanButton.gameObject);
+        }
+
+        static GameObject StatCard()
+        {
+            GameObject card = Ui("StatPlayer", null, typeof(StatPlayer));
+            // The card's appearing clip ends by setting endAnim, which lets the next card appear.
+            card.AddComponent<Animator>().AddAnimatedField("Appear", go => go.GetComponent<StatPlayer>().endAnim = true, 1f);
+            StatPlayer stat = card.GetComponent<StatPlayer>();
+            stat.playerName = Label("StatName", card.transform, null);
+            stat.goal = Label("StatGoals", card.transform, null);
+            stat.tacklehit = Label("StatTackles", card.transform, null);
+            stat.basesCharged = Label("StatBases", card.transform, null);
+            stat.imageSport = Ui("StatSportIcon", card.transform, typeof(Image)).GetComponent<Image>();
+            stat.imagePlayer = Ui("StatPreview", card.transform, typeof(RawImage)).GetComponent<RawImage>();
+            stat.icons = SportIcons(false);
+            return card;
+        }
+
+        /// <summary>A character preview: its own camera filming one of the four team models.</summary>
+        static GameObject PreviewPrefab()
+        {
+            GameObject go = Obj("PreviewChar", null, typeof(PreviewChar));
+            PreviewChar preview = go.GetComponent<PreviewChar>();
+            preview.posChar = Point("PosChar", new Vector3(0, 0, 3), go.transform);
+            preview.planeBackGround = Obj("Background", go.transform, typeof(MeshRenderer));
+            preview.cam = Obj("PreviewCamera", go.transform, typeof(Camera)).GetComponent<Camera>();
+            preview.redMaterial = new Material((Shader)null) { name = "Red" };
+            preview.greenMaterial = new Material((Shader)null) { name = "Green" };
+            GameObject Model(string name) => UnityPlayer.Template(() => Obj(name, null, typeof(Animator)));
+            preview.redMan = Model("RedMan");
+            preview.greenMan = Model("GreenMan");
+            preview.redWoman = Model("RedWoman");
+            preview.greenWoman = Model("GreenWoman");
+            return go;
+        }
+
+        /// <summary>A match player: the sports man with its animator, sounds, team colours, mesh and camera rigs.</summary>
+        static GameObject SportsManPrefab(bool woman)
+        {
+            GameObject go = Obj("NetworkPlayerCam", null, typeof(PhotonView), typeof(CharacterController), typeof(CapsuleCollider));
+            go.tag = "Player";
+            CharacterController cc = go.GetComponent<CharacterController>();
+            cc.center = new Vector3(0, 1.3f, 0);
+            cc.height = 2.6f;
+            CapsuleCollider body = go.GetComponent<CapsuleCollider>();
+            body.isTrigger = true;
+            body.center = cc.center;
+            body.radius = 0.8f;
+            body.height = 2.6f;
+            UnitAnimator(go);
+            go.AddComponent<PlayerManager>();
+            go.AddComponent<SoundPlayer>().soundName = PlayerSounds;
+
+            TeamColor colors = go.AddComponent<TeamColor>();
+            GameObject mesh = Obj("PlayerMesh", go.transform);
+            string[] parts = { "Skin", "Pants", "Top" };
+            colors.clothes = new GameObject[parts.Length];
+            for (int i = 0; i < parts.Length; i++) colors.clothes[i] = Obj(parts[i], mesh.transform, typeof(SkinnedMeshRenderer));
+            colors.redTeamClothes = Array.ConvertAll(parts, p => new Material((Shader)null) { name = "Red" + p });
+            colors.blueTeamClothes = Array.ConvertAll(parts, p => new Material((Shader)null) { name = "Blue" + p });
+            colors.XrayVisibleMesh = Obj("XrayMesh", mesh.transform, typeof(SkinnedMeshRenderer));
+            colors.XrayVisibleMesh.layer = LayerMask.NameToLayer("Xray-able");
+            Material[] xray = new Material[woman ? 6 : 4];
+            for (int i = 0; i < xray.Length; i++) xray[i] = new Material((Shader)null) { name = "Xray" + i };
+            colors.XrayVisibleMesh.GetComponent<SkinnedMeshRenderer>().materials = xray;
+
+            SportsMan man = go.AddComponent<SportsMan>();
+            man.playerMesh = mesh;
+            man.ballPositionOnPlayer = Point("BallAnchor", new Vector3(0, 1.45f, 0.8f), go.transform).gameObject;
+            man.playerCenter = Point("PlayerCenter", new Vector3(0, 1.3f, 0), go.transform);
+            man.vcamFreeLook = Obj("VcamFreeLook", go.transform, typeof(CinemachineVirtualCamera), typeof(CinemachinePOV));
+            man.vcamFreeLook.transform.localPosition = new Vector3(0, 3, -6);
+            man.camLockBall = Obj("VcamBallLock", go.transform, typeof(CinemachineVirtualCamera));
+            man.targetAim = Obj("TargetAim", go.transform);
+            man.prefabsBasketballPlayer = Effect("BasketballAura");
+            man.speedShield = Effect("RugbyShield");
+            man.footballColliderPrefabs = UnityPlayer.Template(() =>
+            {
+                GameObject sphere = Obj("FootballCatchSphere", null, typeof(SphereCollider), typeof(SkillCollider));
+                sphere.GetComponent<SphereCollider>().isTrigger = true;
+                sphere.GetComponent<SphereCollider>().radius = 3;
+                return sphere;
+            });
+            Set(man, "slopeForce", 5f);
+            Set(man, "slopeForceRayLength", 1.5f);
+            return go;
+        }
+
+        static GameObject BallPrefab()
+        {
+            GameObject go = Obj("Ball", null, typeof(PhotonView), typeof(Rigidbody), typeof(SphereCollider), typeof(SphereCollider), typeof(NetworkBall));
+            go.tag = "Ball";
+            SphereCollider[] colliders = go.GetComponents<SphereCollider>();
+            colliders[0].isTrigger = true;
+            colliders[0].radius = 0.6f;
+            colliders[1].radius = 0.3f;
+            NetworkBall ball = go.GetComponent<NetworkBall>();
+            ball.impactTrajectory = Obj("ImpactMarker", go.transform);
+            ball.line = Obj("PathLine", go.transform, typeof(LineRenderer)).GetComponent<LineRenderer>();
+            ball.debugPath = true;
+            return go;
+        }
+    }
+}
