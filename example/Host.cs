@@ -130,7 +130,8 @@ namespace Example
                 Text t = go.GetComponent<Text>();
                 if (t != null && t.enabled) output.WriteLine($"  {go.name}: {t.text}");
                 TextMesh m = go.GetComponent<TextMesh>();
-                if (m != null) output.WriteLine($"  {go.name}: {m.text}");
+                MeshRenderer r = go.GetComponent<MeshRenderer>();
+                if (m != null && (r == null || r.enabled)) output.WriteLine($"  {go.name}: {m.text}");
             }
         }
 

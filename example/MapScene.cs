@@ -3,6 +3,7 @@
 // match canvas (waiting, selection, in game, end, options). Also the match prefabs under their
 // Resources paths: the game player, the spectator, the sports men and the ball.
 using System;
+using System.Collections.Generic;
 using Cinemachine;
 using Photon.Pun;
 using UnityEngine;
@@ -66,12 +67,48 @@ namespace Example
             });
             Obj("SoundTime", null, typeof(SoundTime)).GetComponent<SoundTime>().soundName = TimeSounds;
 
-            MatchCanvas(manager);
+            // Down the middle lane: the ball's spawn, two bases, then the goal at the north end. A
+            // bumper and a ride wall stand to the west; whoever falls off the field lands in the
+            // respawn zone below it.
+            NetworkBase[] bases = { FieldBase("BaseA", new Vector3(0, 1.5f, 10)), FieldBase("BaseB", new Vector3(0, 1.5f, 18)) };
+            GameObject goal = Box("Goal", null, new Vector3(0, 3, 42), new Vector3(12, 6, 4), true, "Goal");
+            goal.AddComponent<PhotonView>().ViewID = 2;
+            NetworkGoal networkGoal = goal.AddComponent<NetworkGoal>();
+            networkGoal.goalContour = Obj("GoalContour", goal.transform, typeof(MeshRenderer));
+            networkGoal.goalContour.GetComponent<MeshRenderer>().material = new Material((Shader)null) { name = "GoalContour" };
+            networkGoal.emissiveRedTeam = Color.red;
+            networkGoal.emissiveBlueTeam = Color.blue;
+            networkGoal.emissiveWhite = Color.white;
+            networkGoal.fireworks = new[] { Obj("FireworkLeft", goal.transform, typeof(ParticleSystem)), Obj("FireworkRight", goal.transform, typeof(ParticleSystem)) };
+            RespawnZone fall = Box("FallZone", null, new Vector3(0, -20, 0), new Vector3(400, 2, 400), true).AddComponent<RespawnZone>();
+            fall.respawnPlayer = fall.respawnBall = true;
+            GameObject bumper = Box("Bumper", null, new Vector3(-20, 0.5f, -20), new Vector3(3, 1, 3), true);
+            bumper.AddComponent<Bumper>();
+            Box("RideWall", null, new Vector3(-30, 3, 0), new Vector3(1, 6, 30), false, "WallRide");
+
+            MatchCanvas(manager, bases);
         }
 
-        static void MatchCanvas(NetworkGameManager manager)
+        static NetworkBase FieldBase(string name, Vector3 position)
+        {
+            GameObject go = Box(name, null, position, new Vector3(6, 3, 2), true, "Base");
+            go.AddComponent<PhotonView>().ViewID = name == "BaseA" ? 3 : 4;
+            Obj(name + "Animator", go.transform, typeof(Animator));
+            OfflineBase offline = go.AddComponent<OfflineBase>();
+            offline.redBase = Color.red;
+            offline.blueBase = Color.blue;
+            offline.lightBeacon = Obj(name + "Beacon", go.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            NetworkBase networkBase = go.AddComponent<NetworkBase>();
+            networkBase.lightBase = offline.lightBeacon;
+            networkBase.startColor = Color.white;
+            return networkBase;
+        }
+
+        static void MatchCanvas(NetworkGameManager manager, NetworkBase[] bases)
         {
             Transform canvas = Canvas("MatchCanvas");
+            CanvasScaler scaler = canvas.gameObject.AddComponent<CanvasScaler>();
+            scaler.referenceResolution = new Vector2(1920, 1080);
             UIGameOnline ui = canvas.gameObject.AddComponent<UIGameOnline>();
             ui.WaitingPanel = Panel("WaitingPanel", canvas, true);
             Label("WaitingText", ui.WaitingPanel.transform, "waiting");
@@ -86,6 +123,7 @@ namespace Example
             GameObject countDown = Ui("CountDownPanel", ui.InGamePanel.transform, typeof(CountDownPanel));
             countDown.GetComponent<CountDownPanel>().countdown = manager.GetComponent<CountdownTimer>();
             countDown.GetComponent<CountDownPanel>().textValue = Label("CountDownText", countDown.transform, null);
+            InGameHud(ui.InGamePanel.transform, manager, bases);
 
             ui.EndGamePanel = Panel("EndGamePanel", canvas, false);
             VictoryDisplay victory = ui.EndGamePanel.AddComponent<VictoryDisplay>();
@@ -112,6 +150,89 @@ namespace Example
                 m.Controls = controlsPanel; m.Volume = volumePanel;
                 b.onClick.AddPersistentListener(m, "MenuOptions");
             }
+        }
+
+        /// <summary>The match HUD: scores, goal banner, bases, hold gauge, respawn seconds, skill, markers,
+        /// scoreboard, and the spectator's followed name.</summary>
+        static void InGameHud(Transform panel, NetworkGameManager manager, NetworkBase[] bases)
+        {
+            InGameUIManager hud = panel.gameObject.AddComponent<InGameUIManager>();
+            hud.playerUI = new List<GameObject>();
+            hud.spectatorUI = new List<GameObject>();
+            for (int team = 0; team < 2; team++)
+            {
+                Text score = Label(team == 0 ? "ScoreRed" : "ScoreBlue", panel, null);
+                score.transform.localPosition = new Vector3(team == 0 ? -200 : 200, 480, 0);
+                score.gameObject.AddComponent<DisplayScore>().teamId = team;
+            }
+            GoalDisplay goal = Obj("GoalDisplay", panel, typeof(AudioSource), typeof(GoalDisplay)).GetComponent<GoalDisplay>();
+            goal.textGoal = Label("GoalText", panel, null);
+            goal.textGoal.gameObject.AddComponent<Animator>();
+            goal.timerON = 3;
+            goal.source = goal.GetComponent<AudioSource>();
+            for (int i = 0; i < bases.Length; i++)
+            {
+                GameObject icon = Ui(bases[i].name + "Display", panel, typeof(Image), typeof(BaseDisplay));
+                icon.transform.localPosition = new Vector3(-50 + 100 * i, 400, 0);
+                BaseDisplay baseDisplay = icon.GetComponent<BaseDisplay>();
+                baseDisplay.networkBase = bases[i];
+                baseDisplay.point = Ui(bases[i].name + "Point", icon.transform, typeof(Image), typeof(Animator));
+                baseDisplay.teamRedColor = Color.red;
+                baseDisplay.teamBlueColor = Color.blue;
+            }
+            TimerBallCatch gauge = Ui("BallHoldGauge", panel, typeof(TimerBallCatch)).GetComponent<TimerBallCatch>();
+            gauge.timerPartLeft = Ui("GaugeLeft", gauge.transform, typeof(Image)).GetComponent<Image>();
+            gauge.timerPartRight = Ui("GaugeRight", gauge.transform, typeof(Image)).GetComponent<Image>();
+            gauge.redTeam = Color.red;
+            gauge.blueTeam = Color.blue;
+            Label("RespawnSeconds", panel, null).gameObject.AddComponent<TimerRespawnDisplay>();
+
+            GameObject skill = Ui("SkillHud", panel, typeof(SkillCountdownDisplay));
+            skill.transform.localPosition = new Vector3(800, -400, 0);
+            SkillCountdownDisplay display = skill.GetComponent<SkillCountdownDisplay>();
+            display.imageFill = Ui("SkillFill", skill.transform, typeof(Image)).GetComponent<Image>();
+            display.textCount = Label("SkillCount", skill.transform, null);
+            display.textInfo = Label("SkillInfo", skill.transform, "skillReady");
+            display.imageSkillLeft = Ui("SkillIconLeft", skill.transform, typeof(Image)).GetComponent<Image>();
+            display.imageSkillRight = Ui("SkillIconRight", skill.transform, typeof(Image)).GetComponent<Image>();
+            display.actifBasketball = new Sprite { name = "ActifBasketball" };
+            display.actifFootball = new Sprite { name = "ActifFootball" };
+            display.actifRugby = new Sprite { name = "ActifRugby" };
+            hud.playerUI.Add(skill);
+
+            GameObject ballMarker = Ui("BallIndicator", panel, typeof(Image), typeof(IndicatorBall));
+            hud.footballIndicator = Ui("AllyIndicator", panel, typeof(Image), typeof(IndicatorPlayer)).GetComponent<IndicatorPlayer>();
+            foreach (IndicatorHUD marker in new IndicatorHUD[] { ballMarker.GetComponent<IndicatorBall>(), hud.footballIndicator })
+            {
+                marker.screenBounds = new Vector2(50, 50);
+                marker.distanceMin = 5;
+                marker.distanceMax = 40;
+                marker.offsetMin = new Vector3(0, 1, 0);
+                marker.offsetMax = new Vector3(0, 3, 0);
+                marker.visibleOutside = true;
+            }
+            hud.footballIndicator.scaleMax = Vector3.one * 1.3f;
+
+            DisplayPlayerInfo board = Ui("Scoreboard", panel, typeof(DisplayPlayerInfo)).GetComponent<DisplayPlayerInfo>();
+            board.topBoard = Ui("ScoreboardTop", board.transform);
+            board.background = Ui("ScoreboardBackground", board.transform, typeof(Image));
+            board.teamList = Ui("ScoreboardTeams", board.transform);
+            board.teamContent = new[] { Ui("TeamRedRows", board.teamList.transform), Ui("TeamBlueRows", board.teamList.transform) };
+            board.playerInfoPrefab = UnityPlayer.Template(() =>
+            {
+                GameObject row = Ui("PlayerInfo", null, typeof(PlayerInfo));
+                PlayerInfo info = row.GetComponent<PlayerInfo>();
+                info.labbelName = Label("InfoName", row.transform, null);
+                info.labbelSport = Label("InfoSport", row.transform, null);
+                info.labbelGoal = Label("InfoGoals", row.transform, null);
+                info.labbelPing = Label("InfoPing", row.transform, null);
+                return row;
+            });
+
+            GameObject spectated = Label("SpectatedName", panel, null).gameObject;
+            spectated.AddComponent<NamePlayerSpectate>();
+            spectated.SetActive(false);
+            hud.spectatorUI.Add(spectated);
         }
 
         static void TimerText(string name, Transform parent, Vector2 position)
@@ -242,7 +363,7 @@ namespace Example
             CapsuleCollider body = go.GetComponent<CapsuleCollider>();
             body.isTrigger = true;
             body.center = cc.center;
-            body.radius = 0.8f;
+            body.radius = 1.2f;
             body.height = 2.6f;
             UnitAnimator(go);
             go.AddComponent<PlayerManager>();
@@ -269,6 +390,16 @@ namespace Example
             man.vcamFreeLook.transform.localPosition = new Vector3(0, 3, -6);
             man.camLockBall = Obj("VcamBallLock", go.transform, typeof(CinemachineVirtualCamera));
             man.targetAim = Obj("TargetAim", go.transform);
+            TargetDirectionHelp arrow = Obj("BallArrow", go.transform, typeof(MeshRenderer), typeof(TargetDirectionHelp)).GetComponent<TargetDirectionHelp>();
+            arrow.reference = go.transform;
+            arrow.radius = 3;
+            arrow.height = 0.5f;
+            Obj("PlayerName3D", go.transform, typeof(TextMesh), typeof(MeshRenderer), typeof(PlayerName3D)).transform.localPosition = new Vector3(0, 3, 0);
+            DisplaySkillUse skillUse = Obj("SkillUseIcon", go.transform, typeof(SpriteRenderer), typeof(DisplaySkillUse)).GetComponent<DisplaySkillUse>();
+            skillUse.transform.localPosition = new Vector3(0, 3.6f, 0);
+            skillUse.bask = new Sprite { name = "BasketballUse" };
+            skillUse.foot = new Sprite { name = "FootballUse" };
+            skillUse.rugb = new Sprite { name = "RugbyUse" };
             man.prefabsBasketballPlayer = Effect("BasketballAura");
             man.speedShield = Effect("RugbyShield");
             man.footballColliderPrefabs = UnityPlayer.Template(() =>
@@ -285,7 +416,7 @@ namespace Example
 
         static GameObject BallPrefab()
         {
-            GameObject go = Obj("Ball", null, typeof(PhotonView), typeof(Rigidbody), typeof(SphereCollider), typeof(SphereCollider), typeof(NetworkBall));
+            GameObject go = Obj("Ball", null, typeof(PhotonView), typeof(Rigidbody), typeof(SphereCollider), typeof(SphereCollider), typeof(NetworkBall), typeof(OfflineBall));
             go.tag = "Ball";
             SphereCollider[] colliders = go.GetComponents<SphereCollider>();
             colliders[0].isTrigger = true;
@@ -295,6 +426,13 @@ namespace Example
             ball.impactTrajectory = Obj("ImpactMarker", go.transform);
             ball.line = Obj("PathLine", go.transform, typeof(LineRenderer)).GetComponent<LineRenderer>();
             ball.debugPath = true;
+            OfflineBall fx = go.GetComponent<OfflineBall>();
+            fx.chargingParticles = Obj("ChargingParticles", go.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            fx.forceShield = Obj("ForceShield", go.transform);
+            fx.forceShield.SetActive(false);
+            fx.trailSystem = Obj("Trail", go.transform);
+            fx.redTeamGradient = new Gradient();
+            fx.blueTeamGradient = new Gradient();
             return go;
         }
     }

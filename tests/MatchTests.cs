@@ -5,15 +5,16 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class MatchTests : HostTest
+/// <summary>A match started from the lobby, as a user starts one.</summary>
+public abstract class MatchHostTest : HostTest
 {
-    static bool Active(string name) => Find(name) != null && Find(name).activeInHierarchy;
-    static string TextOf(string name) => Find(name).GetComponent<Text>().text;
-    static NetworkGameManager Manager => NetworkGameManager.sInstance;
-    static GamePlayer GamePlayerOf(string nick) => Manager.playerList.First(p => p.playerName == nick);
+    protected static bool Active(string name) => Find(name) != null && Find(name).activeInHierarchy;
+    protected static string TextOf(string name) => Find(name).GetComponent<Text>().text;
+    protected static NetworkGameManager Manager => NetworkGameManager.sInstance;
+    protected static GamePlayer GamePlayerOf(string nick) => Manager.playerList.First(p => p.playerName == nick);
 
     /// <summary>From the lobby to the map: Alice makes the room on team localTeam, the others join their teams, all load the map.</summary>
-    void StartMatch(int localTeam, params (string nick, int team)[] others)
+    protected void StartMatch(int localTeam, params (string nick, int team)[] others)
     {
         Run("load NetworkLobbyPhoton", "frames 2", "type PlayerNameInput Alice", "click LoginButton", "frames 3",
             "click CreateRoomButton", "type RoomNameInput Match", "click CreateButton", "frames 3", $"click SpotTeam{localTeam}_1");
@@ -24,6 +25,10 @@ public class MatchTests : HostTest
         Run("frames 2");
     }
 
+}
+
+public class MatchTests : MatchHostTest
+{
     [Fact]
     public void PhasesRunFromSelectionToTheRoom()
     {

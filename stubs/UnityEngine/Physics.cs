@@ -246,7 +246,8 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = -1) =>
             Raycast(origin, direction, out _, maxDistance, layerMask);
 
-        /// <summary>Every collider box the ray meets within the distance, with point, normal and distance; not those it starts in.</summary>
+        /// <summary>Every collider box the ray meets within the distance, with point, normal and distance; not those it starts in.
+        /// Unity leaves the order undefined; here the nearest comes first.</summary>
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = -1)
         {
             direction = direction.normalized;
@@ -276,7 +277,7 @@ namespace UnityEngine
                 if (axis >= 0) normal[axis] = sign;
                 hits.Add(new RaycastHit { collider = c, distance = tMin, point = origin + direction * tMin, normal = normal });
             }
-            return hits.ToArray();
+            return hits.OrderBy(h => h.distance).ToArray();
         }
     }
 }
