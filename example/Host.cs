@@ -68,7 +68,10 @@ namespace Example
                 case "hold": Input.Press(a[1]); break;
                 case "release": Input.Release(a[1]); break;
                 case "axis": Input.SetAxis(a[1], Number(a[2])); break;
-                case "click": Pointer(a[1], go => { if (!ExecuteEvents.Click(go)) output.WriteLine($"{a[1]}: the click does not land"); }); break;
+                case "click":
+                    Vector2 offset = a.Count > 3 ? new Vector2(Number(a[2]), Number(a[3])) : Vector2.zero;
+                    Pointer(a[1], go => { if (!ExecuteEvents.Click(go, offset)) output.WriteLine($"{a[1]}: the click does not land"); });
+                    break;
                 case "hover": Pointer(a[1], go => { if (!ExecuteEvents.Hover(go, true)) output.WriteLine($"{a[1]}: off the screen"); }); break;
                 case "unhover": Pointer(a[1], go => ExecuteEvents.Hover(go, false)); break;
                 case "type": Pointer(a[1], go => go.GetComponent<InputField>().text = a.Count > 2 ? a[2] : ""); break;
@@ -151,6 +154,8 @@ namespace Example
                     output.WriteLine($"    {p.Name} = {Describe(v)}");
                 }
             }
+            if (go.GetComponent<Camera>() != null)
+                output.WriteLine($"  (temporary render textures held: {RenderTexture.Taken.Count}, blits so far: {Graphics.BlitCount})");
         }
 
         static string Describe(object v)
@@ -158,6 +163,7 @@ namespace Example
             switch (v)
             {
                 case null: return "null";
+                case Material m: return m.ToString();
                 case UnityEngine.Object o: return o ? o.name : "null";
                 case string s: return s;
                 case System.Collections.IEnumerable e: return "[" + string.Join(", ", e.Cast<object>().Select(Describe)) + "]";

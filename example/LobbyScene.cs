@@ -88,6 +88,11 @@ namespace Example
             spotManager.ReadyPlayerCount = Label("ReadyPlayerCount", inside.transform, null);
             GameObject ready = Ui("ReadyToggle", inside.transform, typeof(Toggle), typeof(EventTrigger), typeof(AnimToggleScale));
             ready.transform.localPosition = new Vector3(0, -300, 0);
+            AnimToggleScale readyScale = ready.GetComponent<AnimToggleScale>();
+            readyScale.scaleSelected = Vector3.one * 1.2f;
+            readyScale.scaleHighlighted = Vector3.one * 1.1f;
+            readyScale.scalePressed = Vector3.one * 0.9f;
+            readyScale.scaleDisable = Vector3.one * 0.8f;
             ready.GetComponent<Toggle>().onValueChanged.AddPersistentListener(spotManager, "OnReadyClicked");
             Label("ReadyText", ready.transform, "ready");
             main.StartGameButton = MenuButton("StartGameButton", inside.transform, "start", new Vector2(300, -300), (main, "OnStartGameButtonClicked"));

@@ -30,6 +30,12 @@ namespace Example
         {
             Camera camera = MainCamera();
             camera.gameObject.AddComponent<CameraListner>();
+            CameraEffects(camera);
+            Dissolving("Stand", new Vector3(0, 5, 50), typeof(IsVisible));
+            Dissolving("Banner", new Vector3(20, 5, 0), typeof(TestShader));
+            GameObject drone = Obj("Drone", null, typeof(MoveObjectUpAndDown));
+            drone.transform.position = new Vector3(-10, 8, 0);
+            drone.GetComponent<MoveObjectUpAndDown>().myCurve = new AnimationCurve(new Keyframe(0, 8), new Keyframe(1, 10), new Keyframe(2, 8));
             Transform camSpawn = Point("PosCamSpawn", new Vector3(0, 12, -40));
             camSpawn.rotation = Quaternion.Euler(15, 0, 0);
             Transform camWait = Point("PosCamWaitRespawn", new Vector3(0, 40, 0));
@@ -93,7 +99,9 @@ namespace Example
         {
             GameObject go = Box(name, null, position, new Vector3(6, 3, 2), true, "Base");
             go.AddComponent<PhotonView>().ViewID = name == "BaseA" ? 3 : 4;
-            Obj(name + "Animator", go.transform, typeof(Animator));
+            // The base's activation clip turns itself off at its end.
+            GameObject animated = Obj(name + "Animator", go.transform, typeof(Animator), typeof(DeactivateBase));
+            animated.GetComponent<Animator>().AddAnimationEvent("Activated", "DeActivate", 2f);
             OfflineBase offline = go.AddComponent<OfflineBase>();
             offline.redBase = Color.red;
             offline.blueBase = Color.blue;
@@ -112,7 +120,15 @@ namespace Example
             UIGameOnline ui = canvas.gameObject.AddComponent<UIGameOnline>();
             ui.WaitingPanel = Panel("WaitingPanel", canvas, true);
             Label("WaitingText", ui.WaitingPanel.transform, "waiting");
-            ui.Blur = Ui("Blur", canvas, typeof(Image));
+            ui.Blur = Ui("Blur", canvas, typeof(Image), typeof(IgnoreUiRaycastWhenInactive));
+            GameObject cameraCanvas = Ui("CameraCanvas", null, typeof(Canvas), typeof(CameraCanvasScaler));
+            cameraCanvas.GetComponent<Canvas>().renderMode = RenderMode.ScreenSpaceCamera;
+            cameraCanvas.GetComponent<Canvas>().worldCamera = manager.MainCam;
+            CameraCanvasScaler cameraScaler = cameraCanvas.GetComponent<CameraCanvasScaler>();
+            cameraScaler.uiScaleMode = CanvasScaler.ScaleMode.ScaleWithScreenSize;
+            cameraScaler.referenceResolution = new Vector2(1280, 720);
+            cameraScaler.screenMatchMode = CanvasScaler.ScreenMatchMode.MatchWidthOrHeight;
+            cameraScaler.matchWidthOrHeight = 0.5f;
 
             ui.SelectionPanel = Panel("SelectionPanel", canvas, false);
             TimerText("SelectionTimer", ui.SelectionPanel.transform, new Vector2(0, 480));
@@ -311,11 +327,14 @@ namespace Example
             choice.nameSport = Label("SportName", sports.transform, null);
             choice.descriptionSport = Label("SportDescription", sports.transform, null);
 
+            // The buttons' scalers start before the choice that selects one of them.
+            Button man = MenuButton("ManButton", abilities.playerChoice.transform, "man", new Vector2(-150, -300));
+            Button woman = MenuButton("WomanButton", abilities.playerChoice.transform, "woman", new Vector2(150, -300));
+            Scaled(man.gameObject);
+            Scaled(woman.gameObject);
             CharacterChoice character = Ui("CharacterChoice", abilities.playerChoice.transform, typeof(CharacterChoice)).GetComponent<CharacterChoice>();
-            character.ManButton = MenuButton("ManButton", character.transform, "man", new Vector2(-150, -300));
-            character.WomanButton = MenuButton("WomanButton", character.transform, "woman", new Vector2(150, -300));
-            Scaled(character.ManButton.gameObject);
-            Scaled(character.WomanButton.gameObject);
+            character.ManButton = man;
+            character.WomanButton = woman;
         }
 
         static GameObject StatCard()
@@ -409,6 +428,15 @@ namespace Example
                 sphere.GetComponent<SphereCollider>().radius = 3;
                 return sphere;
             });
+            GameObject aim = Obj("AimMarker", go.transform, typeof(AimMovementSportsMAn));
+            aim.GetComponent<AimMovementSportsMAn>().player = man;
+            aim.GetComponent<AimMovementSportsMAn>().RaltatoCameraNul = man.vcamFreeLook;
+            JumpPoussiere jumpDust = go.AddComponent<JumpPoussiere>();
+            Set(jumpDust, "poupou", Obj("JumpDust", go.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>());
+            Set(jumpDust, "poupou2", Obj("JumpDustCloud", go.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>());
+            go.GetComponent<Animator>().AddAnimationEvent("jumped", "FonctionJumpFX", 0.05f);
+            GameObject slideDust = Obj("SlideDust", go.transform, typeof(SLidePoussiere));
+            Obj("SlideDustParticles", slideDust.transform, typeof(ParticleSystem));
             Set(man, "slopeForce", 5f);
             Set(man, "slopeForceRayLength", 1.5f);
             return go;

@@ -35,6 +35,7 @@ namespace Example
         {
             Camera camera = MainCamera();
             camera.gameObject.AddComponent<CameraListner>();
+            CameraEffects(camera);
             Obj("MusicPlayer", null, typeof(MusicPlayer)).GetComponent<MusicPlayer>().musicName = "event:/Music/Menu";
             GameObject ambiance = Obj("MenuAmbiance", null, typeof(SoundAmbianceMenu));
             ambiance.GetComponent<SoundAmbianceMenu>().soundName = new[] { "event:/Ambiance/Menu" };
@@ -67,6 +68,12 @@ namespace Example
             tutorial.enabled = multiplayer.enabled = false;
 
             Button play = MenuButton("Play", main.transform, "play", new Vector2(0, 200));
+            // Play's sprite has a shape: only its opaque pixels take clicks, and it lights up under the pointer.
+            play.GetComponent<Image>().sprite = Sprite.Create(new Texture2D(200, 100) { name = "PlayShape" }, new Rect(0, 0, 200, 100), new Vector2(0.5f, 0.5f));
+            ((RectTransform)play.transform).sizeDelta = new Vector2(200, 100);
+            AlphaButton alpha = play.gameObject.AddComponent<AlphaButton>();
+            alpha.alpha = 0.1f;
+            Set(alpha, "highLigth", Panel("PlayHighlight", play.transform, false));
             ClickToPlay clickToPlay = play.gameObject.AddComponent<ClickToPlay>();
             Set(clickToPlay, "Tutorial", tutorial.gameObject);
             Set(clickToPlay, "Multiplayer", multiplayer.gameObject);
@@ -104,6 +111,7 @@ namespace Example
                 b.onClick.AddPersistentListener(m, b == tutorial || b == multiplayer ? "MenuPlay" : b == settings || b == quit ? "MenuPrincipal" : "MenuOptions");
             }
             play.onClick.AddPersistentListener(clickToPlay, "clickOnButon");
+            MenuDecoration(canvas);
         }
 
         static void VolumeSliderObj(string name, Transform parent, string textName, Vector2 position, string method)

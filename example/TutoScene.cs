@@ -102,6 +102,9 @@ namespace Example
             baseGo.AddComponent<Tuto_Base_FX>();
 
             GameObject playerGo = TutoPlayer("Player", Vector3.zero, ballGo, chargingBase, camera);
+            AimMovement aimMarker = Obj("AimMarker", null, typeof(AimMovement)).GetComponent<AimMovement>();
+            aimMarker.player = playerGo.GetComponent<PlayerTuto>();
+            aimMarker.RaltatoCameraNul = playerGo.GetComponent<PlayerTuto>().vcamFreeLook;
             // The sport variants of the player, kept inactive beside it.
             foreach (var (name, sport) in new[] { ("PlayerBasketball", typeof(BasketballPlayer_Offline)), ("PlayerFootball", typeof(FootballPlayer_Offline)), ("PlayerRugby", typeof(RugbymanPlayer_Offline)) })
             {

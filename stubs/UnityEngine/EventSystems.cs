@@ -94,12 +94,12 @@ namespace UnityEngine.EventSystems
             return true;
         }
 
-        /// <summary>Clicks the object: refused where an ICanvasRaycastFilter on it turns the pointer down.</summary>
-        public static bool Click(GameObject go, Vector2? at = null)
+        /// <summary>Clicks the object, at an offset in pixels from its centre: refused where an ICanvasRaycastFilter on it turns the pointer down.</summary>
+        public static bool Click(GameObject go, Vector2 offset = default)
         {
             if (!go.activeInHierarchy || !OnScreen(go)) return false;
             PointerEventData data = Data(go);
-            if (at.HasValue) data.position = at.Value;
+            data.position += offset;
             foreach (var f in go.GetComponents<ICanvasRaycastFilter>())
                 if (((Behaviour)f).isActiveAndEnabled && !f.IsRaycastLocationValid(data.position, data.pressEventCamera)) return false;
             foreach (var h in go.GetComponents<IPointerClickHandler>())

@@ -50,6 +50,7 @@ namespace UnityEngine
         public bool HasProperty(string name) => properties.ContainsKey(name);
         public void EnableKeyword(string keyword) => properties[keyword] = true;
         public void DisableKeyword(string keyword) => properties.Remove(keyword);
+        public override string ToString() => $"{name} {{{string.Join(", ", properties.Select(p => $"{p.Key}: {p.Value}"))}}}";
     }
 
     public class Texture : Object
