@@ -68,8 +68,12 @@ namespace Example
             tutorial.enabled = multiplayer.enabled = false;
 
             Button play = MenuButton("Play", main.transform, "play", new Vector2(0, 200));
-            // Play's sprite has a shape: only its opaque pixels take clicks, and it lights up under the pointer.
-            play.GetComponent<Image>().sprite = Sprite.Create(new Texture2D(200, 100) { name = "PlayShape" }, new Rect(0, 0, 200, 100), new Vector2(0.5f, 0.5f));
+            // Play's sprite is an oval: only its opaque pixels take clicks, and it lights up under the pointer.
+            Texture2D shape = new Texture2D(200, 100) { name = "PlayShape" };
+            for (int x = 0; x < 200; x++)
+                for (int y = 0; y < 100; y++)
+                    if (Mathf.Pow((x - 99.5f) / 100, 2) + Mathf.Pow((y - 49.5f) / 50, 2) > 1) shape.SetPixel(x, y, Color.clear);
+            play.GetComponent<Image>().sprite = Sprite.Create(shape, new Rect(0, 0, 200, 100), new Vector2(0.5f, 0.5f));
             ((RectTransform)play.transform).sizeDelta = new Vector2(200, 100);
             AlphaButton alpha = play.gameObject.AddComponent<AlphaButton>();
             alpha.alpha = 0.1f;

@@ -82,20 +82,18 @@ public class EffectsTests : MatchHostTest
     public void AlphaButtonClicksOnlyOnOpaquePixelsAndLightsUpOnHover()
     {
         Run("load Menu", "wait 3.5");
-        Texture2D shape = Find("Play").GetComponent<Image>().sprite.texture as Texture2D;
-        for (int x = 0; x < 100; x++) for (int y = 0; y < 100; y++) shape.SetPixel(x, y, Color.clear);
 
         Run("hover Play");
         Assert.True(Active("PlayHighlight"));
         Run("unhover Play");
         Assert.False(Active("PlayHighlight"));
 
-        Run("click Play -50 0", "frames 30");
+        Run("click Play -95 45", "frames 30");
         Assert.False(Find("Multiplayer").GetComponent<Button>().enabled);
         Run("click Play 50 0", "frames 30");
         Assert.True(Find("Multiplayer").GetComponent<Button>().enabled);
 
-        shape.isReadable = false;
+        ((Texture2D)Find("Play").GetComponent<Image>().sprite.texture).isReadable = false;
         Assert.Contains("not readable", Run("click Play 50 0"));
     }
 
