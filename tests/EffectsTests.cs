@@ -24,9 +24,12 @@ public class EffectsTests : MatchHostTest
         Assert.Same(contrast, Private<Material>(camera.GetComponent<BloomFX>(), "FXMaterialContrast"));
         Assert.Empty(RenderTexture.Taken);
         Assert.Equal(DepthTextureMode.Depth, camera.depthTextureMode);
-        Matrix4x4 inverse = Private<Material>(camera.GetComponent<DepthFX>(), "FXMaterial").GetMatrix("_InvMatrix");
+        Material depth = Private<Material>(camera.GetComponent<DepthFX>(), "FXMaterial");
+        Matrix4x4 inverse = (Matrix4x4)Private<Dictionary<string, object>>(depth, "properties")["_InvMatrix"];
         Matrix4x4 roundTrip = inverse * (camera.projectionMatrix * camera.worldToCameraMatrix);
-        Assert.Equal(new Vector3(1, 2, 30), roundTrip.MultiplyPoint(new Vector3(1, 2, 30)), new ApproxVector());
+        for (int row = 0; row < 4; row++)
+            for (int column = 0; column < 4; column++)
+                Assert.Equal(row == column ? 1 : 0, roundTrip[row, column], 3);
 
         var globals = (Dictionary<string, object>)typeof(Shader).GetField("globals", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
         Assert.Equal(-Find("Sun").transform.forward, (Vector3)(Vector4)globals["_LightDirectionVec"], new ApproxVector());

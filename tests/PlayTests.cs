@@ -183,17 +183,16 @@ public class PlayTests : MatchHostTest
 
         GameObject arrow = Man("Alice").GetComponentInChildren<TargetDirectionHelp>().gameObject;
         Assert.True(arrow.GetComponent<MeshRenderer>().enabled);
-        Vector3 toBall = Vector3.ProjectOnPlane(Manager.ball.transform.position - Man("Alice").transform.position, Vector3.up).normalized;
-        Assert.Equal(toBall, Vector3.ProjectOnPlane(arrow.transform.position - Man("Alice").transform.position, Vector3.up).normalized, new ApproxVector());
+        Assert.Equal(Flat(Manager.ball.transform.position - Man("Alice").transform.position), Flat(arrow.transform.position - Man("Alice").transform.position), new ApproxVector());
         Assert.True(Find("BallIndicator").GetComponent<Image>().enabled);
         GiveBall("Alice");
         Run("frames 1");
         Assert.False(Find("BallIndicator").GetComponent<Image>().enabled);
         Assert.False(arrow.activeSelf);
-        Assert.Contains("Xray-able", LayerMaskNames(~Manager.MainCam.cullingMask));
+        Assert.Equal(0, Manager.MainCam.cullingMask & (1 << LayerMask.NameToLayer("Xray-able")));
     }
 
-    static string[] LayerMaskNames(int mask) => Enumerable.Range(0, 32).Where(i => (mask & (1 << i)) != 0).Select(LayerMask.LayerToName).ToArray();
+    static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z).normalized;
 
     [Fact]
     public void SkillsGoToTheOtherClientsAndShowTheirIcons()

@@ -17,8 +17,6 @@ namespace Cinemachine
     public struct AxisState
     {
         public float Value;
-        public float m_MaxSpeed;
-        public string m_InputAxisName;
     }
 
     public abstract class CinemachineComponentBase : MonoBehaviour { }
@@ -37,8 +35,7 @@ namespace Cinemachine
     public class CinemachineVirtualCamera : MonoBehaviour
     {
         public LensSettings m_Lens = new LensSettings { FieldOfView = 60, NearClipPlane = 0.3f, FarClipPlane = 1000 };
-        public Transform LookAt, Follow;
-        public int Priority = 10;
+        public Transform LookAt;
         public T GetCinemachineComponent<T>() where T : CinemachineComponentBase => GetComponent<T>();
     }
 }

@@ -45,7 +45,6 @@ namespace FMOD.Studio
         public RESULT stop(STOP_MODE mode) => Do(s => s.State = PLAYBACK_STATE.STOPPED);
         public RESULT release() => Do(s => s.Released = true);
         public RESULT setVolume(float volume) => Do(s => s.Volume = volume);
-        public RESULT getVolume(out float volume) { volume = Valid ? state.Volume : 0; return Valid ? RESULT.OK : RESULT.ERR_INVALID_HANDLE; }
         public RESULT set3DAttributes(FMOD.ATTRIBUTES_3D attributes) => Do(s => s.Attributes = attributes);
         public RESULT getPlaybackState(out PLAYBACK_STATE st) { st = Valid ? state.State : PLAYBACK_STATE.STOPPED; return Valid ? RESULT.OK : RESULT.ERR_INVALID_HANDLE; }
     }

@@ -103,12 +103,6 @@ namespace Photon.Pun
             return true;
         }
 
-        public static bool LeaveLobby()
-        {
-            if (!InLobby) return false;
-            Answer(t => t.OnLeftLobby(), () => InLobby = false);
-            return true;
-        }
 
         static List<RoomInfo> RoomList() => rooms.Where(r => r != CurrentRoom).Select(r => (RoomInfo)r).ToList();
 
@@ -293,7 +287,6 @@ namespace Photon.Pun
 
         /// <summary>Mine when the local player owns it; a scene object is the master's, or anyone's outside a room.</summary>
         public bool IsMine => Owner != null ? Owner.IsLocal : PhotonNetwork.IsMasterClient || !PhotonNetwork.InRoom;
-        public bool IsSceneView => Owner == null;
 
         public static PhotonView Find(int viewId) => UnityEngine.Object.FindObjectsOfType<PhotonView>().FirstOrDefault(v => v.ViewID == viewId);
         public static PhotonView Get(Component c) => c.GetComponentInParent<PhotonView>();

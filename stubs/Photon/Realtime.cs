@@ -28,7 +28,6 @@ namespace Photon.Realtime
     {
         public int ActorNumber { get; internal set; }
         public string NickName { get; set; } = "";
-        public string UserId { get; internal set; }
         public Hashtable CustomProperties { get; } = new Hashtable();
         public bool IsLocal => this == PhotonNetwork.LocalPlayer;
         public bool IsMasterClient => PhotonNetwork.CurrentRoom != null && PhotonNetwork.CurrentRoom.MasterClientId == ActorNumber;
@@ -97,7 +96,6 @@ namespace Photon.Realtime
 
     public class AppSettings
     {
-        public string AppIdRealtime = "local";
         public string AppIdChat = "";
     }
 

@@ -30,9 +30,6 @@ namespace SimpleJSON
 
         /// <summary>The text of a string, the literal of a number or boolean, the JSON of the rest.</summary>
         public string Value => element.ValueKind == JsonValueKind.String ? element.GetString() : element.GetRawText();
-        public int AsInt => int.TryParse(Value, out int i) ? i : 0;
-        public float AsFloat => float.TryParse(Value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : 0;
-        public bool AsBool => element.ValueKind == JsonValueKind.True || (element.ValueKind == JsonValueKind.String && bool.TryParse(Value, out bool b) && b);
 
         /// <summary>An object's members by name; an array's items under an empty name.</summary>
         public IEnumerator<KeyValuePair<string, JSONNode>> GetEnumerator()

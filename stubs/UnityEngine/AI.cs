@@ -13,11 +13,7 @@ namespace UnityEngine.AI
         bool hasTarget;
         public Vector3 velocity { get; set; }
         public Vector3 destination { get => hasTarget ? target : transform.position; set => SetDestination(value); }
-        public bool hasPath => hasTarget;
-        public float remainingDistance => hasTarget ? Vector3.Distance(transform.position, target) : 0;
         public bool SetDestination(Vector3 p) { target = p; hasTarget = true; return true; }
-        public void ResetPath() => hasTarget = false;
-        public bool Warp(Vector3 p) { transform.position = p; return true; }
 
         internal static void Step()
         {

@@ -50,8 +50,6 @@ namespace UnityEngine.EventSystems
     public class EventSystem : MonoBehaviour
     {
         public static EventSystem current { get; set; }
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject go) { currentSelectedGameObject = go; }
     }
 
     /// <summary>The host's pointer: hover and click on a UI object, as the input module would.</summary>

@@ -20,7 +20,6 @@ namespace UnityEngine.Events
         /// static argument given, else with the event's argument if it takes one.</summary>
         public void AddPersistentListener(Object target, string method, object argument = null) => persistent.Add((target, method, argument));
         public void RemoveAllListeners() => listeners.Clear();
-        public int GetPersistentEventCount() => persistent.Count;
 
         protected void Raise(params object[] args)
         {

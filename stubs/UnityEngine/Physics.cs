@@ -8,7 +8,6 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
-    public enum RigidbodyConstraints { None = 0, FreezeRotation = 112, FreezeAll = 126 }
     public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
     [Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
@@ -59,7 +58,6 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh;
-        public bool convex;
         public Vector3 size = Vector3.one;
         internal override Vector3 LocalSize => size;
     }
@@ -113,7 +111,6 @@ namespace UnityEngine
             }
             return flags;
         }
-        public bool SimpleMove(Vector3 speed) { Move((speed + Physics.gravity) * Time.deltaTime); return isGrounded; }
     }
 
     public class Rigidbody : Component
@@ -121,7 +118,6 @@ namespace UnityEngine
         public Vector3 velocity, angularVelocity;
         public bool useGravity = true, isKinematic, freezeRotation;
         public float mass = 1, drag, angularDrag = 0.05f;
-        public RigidbodyConstraints constraints;
         public Vector3 position { get => transform.position; set => transform.position = value; }
         public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
         public void AddForce(Vector3 force, ForceMode mode)
@@ -134,8 +130,6 @@ namespace UnityEngine
                 default: velocity += force; break;
             }
         }
-        public void MovePosition(Vector3 p) => transform.position = p;
-        public void Sleep() { velocity = Vector3.zero; }
     }
 
     public struct RaycastHit
@@ -152,7 +146,6 @@ namespace UnityEngine
         public Collider collider;
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Vector3 relativeVelocity;
     }
 
     public class ControllerColliderHit
@@ -180,7 +173,6 @@ namespace UnityEngine
             if (ignore) { ignored.Add((a, b)); ignored.Add((b, a)); }
             else { ignored.Remove((a, b)); ignored.Remove((b, a)); }
         }
-        public static bool GetIgnoreCollision(Collider a, Collider b) => ignored.Contains((a, b));
 
         static List<Collider> All() => Object.FindObjectsOfType<Collider>().Where(c => c.Live).ToList();
         internal static IEnumerable<Collider> Solids(Collider self) =>

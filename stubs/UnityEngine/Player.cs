@@ -104,7 +104,6 @@ namespace UnityEngine
 
         internal static void Register(GameObject go) { if (go.kind != ObjectKind.Template) objects.Add(go); }
         public static IEnumerable<GameObject> LiveObjects() => objects.Where(o => !o.destroyed && o.kind != ObjectKind.Template).ToList();
-        public static IEnumerable<GameObject> Roots() => LiveObjects().Where(o => o.transform.parent == null);
 
         static bool Live(GameObject go) => !go.destroyed && go.kind != ObjectKind.Template;
 

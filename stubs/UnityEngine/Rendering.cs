@@ -10,7 +10,6 @@ namespace UnityEngine
 {
     public enum HideFlags { None = 0, DontSave = 52, HideAndDontSave = 61 }
     public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2 }
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
     public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7, ARGB = 0 }
 
     /// <summary>The stand-in renderer has no graphics device.</summary>
@@ -37,19 +36,12 @@ namespace UnityEngine
         public Material(Shader shader) { this.shader = shader; name = shader?.name ?? "Material"; }
         public Material(Material source) { shader = source.shader; properties = new Dictionary<string, object>(source.properties); name = source.name; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         public void SetFloat(string name, float value) => properties[name] = value;
         public float GetFloat(string name) => properties.TryGetValue(name, out object v) && v is float f ? f : 0;
         public void SetColor(string name, Color value) => properties[name] = value;
         public Color GetColor(string name) => properties.TryGetValue(name, out object v) && v is Color c ? c : Color.white;
-        public void SetVector(string name, Vector4 value) => properties[name] = value;
         public void SetTexture(string name, Texture value) => properties[name] = value;
-        public Texture GetTexture(string name) => properties.TryGetValue(name, out object v) ? v as Texture : null;
         public void SetMatrix(string name, Matrix4x4 value) => properties[name] = value;
-        public Matrix4x4 GetMatrix(string name) => properties.TryGetValue(name, out object v) && v is Matrix4x4 m ? m : Matrix4x4.identity;
-        public bool HasProperty(string name) => properties.ContainsKey(name);
-        public void EnableKeyword(string keyword) => properties[keyword] = true;
-        public void DisableKeyword(string keyword) => properties.Remove(keyword);
         public override string ToString() => $"{name} {{{string.Join(", ", properties.Select(p => $"{p.Key}: {p.Value}"))}}}";
     }
 
@@ -117,7 +109,6 @@ namespace UnityEngine
         public bool enabled = true;
         public Material material;
         public Material[] materials = new Material[0];
-        public Material sharedMaterial { get => material; set => material = value; }
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
         /// <summary>True when enabled and in front of an enabled camera.</summary>
         public bool isVisible => enabled && gameObject.activeInHierarchy && Camera.allCameras.Any(c =>
@@ -148,12 +139,8 @@ namespace UnityEngine
     {
         Vector3[] points = new Vector3[0];
         public int positionCount { get => points.Length; set => Array.Resize(ref points, value); }
-        public float startWidth = 1, endWidth = 1;
         public Color startColor = Color.white, endColor = Color.white;
-        public bool useWorldSpace = true;
         public void SetPosition(int index, Vector3 p) => points[index] = p;
-        public Vector3 GetPosition(int index) => points[index];
-        public void SetPositions(Vector3[] p) { points = (Vector3[])p.Clone(); }
     }
 
     public class TrailRenderer : Renderer { }
@@ -231,7 +218,6 @@ namespace UnityEngine
         public Rect rect = new Rect(0, 0, 1, 1);
         public RenderTexture targetTexture;
         public Color backgroundColor = Color.black;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public DepthTextureMode depthTextureMode;
         public float depth;
 
@@ -251,11 +237,6 @@ namespace UnityEngine
             float nx = local.x * f / aspect / z, ny = local.y * f / z;
             if (local.z < 0) { nx = -nx; ny = -ny; }
             return new Vector3(Screen.width * rect.x + (nx + 1) / 2 * w, Screen.height * rect.y + (ny + 1) / 2 * h, local.z);
-        }
-        public Vector3 WorldToViewportPoint(Vector3 p)
-        {
-            Vector3 s = WorldToScreenPoint(p);
-            return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
         }
     }
 
@@ -285,7 +266,6 @@ namespace UnityEngine
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public List<(string parameter, string message, float delay)> events = new List<(string, string, float)>();
         public float speed = 1;
-        public bool applyRootMotion;
 
         public void AddAnimationEvent(string parameter, string message, float delay) => events.Add((parameter, message, delay));
         /// <summary>A clip that animates a script's field: the change is made on the animated object after the delay.</summary>
@@ -301,10 +281,7 @@ namespace UnityEngine
         public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
         public void SetFloat(string name, float value) => parameters[name] = value;
         public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0;
-        public void SetInteger(string name, int value) => parameters[name] = value;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
         public void SetTrigger(string name) { parameters[name] = true; Fire(name); }
-        public void ResetTrigger(string name) => parameters.Remove(name);
         public void Play(string state) => parameters["state:" + state] = true;
 
         void Fire(string parameter)

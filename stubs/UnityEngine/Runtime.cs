@@ -12,7 +12,6 @@ namespace UnityEngine
         public const float FrameTime = 1f / 60f;
         public static float time { get; private set; }
         public static float deltaTime => FrameTime * timeScale;
-        public static float unscaledDeltaTime => FrameTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1;
         public static int frameCount { get; private set; }
@@ -26,7 +25,6 @@ namespace UnityEngine
     {
         static readonly HashSet<string> held = new HashSet<string>(), down = new HashSet<string>(), up = new HashSet<string>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        public static Vector3 mousePosition { get; set; }
 
         /// <summary>The host's side: a button or key goes down, goes up, an axis takes a value.</summary>
         public static void Press(string name) { if (held.Add(name)) down.Add(name); }
@@ -36,16 +34,13 @@ namespace UnityEngine
         internal static void ResetAll() { held.Clear(); down.Clear(); up.Clear(); axes.Clear(); }
 
         public static bool anyKey => held.Count > 0;
-        public static bool anyKeyDown => down.Count > 0;
         /// <summary>A virtual input is an axis and a button at once: a held button reads as 1 where no axis value is set.</summary>
         public static float GetAxis(string name) => axes.TryGetValue(name, out float v) && v != 0 ? v : held.Contains(name) ? 1 : 0;
         public static float GetAxisRaw(string name) { float v = GetAxis(name); return v > 0 ? 1 : v < 0 ? -1 : 0; }
         public static bool GetButton(string name) => held.Contains(name);
         public static bool GetButtonDown(string name) => down.Contains(name);
         public static bool GetButtonUp(string name) => up.Contains(name);
-        public static bool GetKey(KeyCode key) => held.Contains(key.ToString());
         public static bool GetKeyDown(KeyCode key) => down.Contains(key.ToString());
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key.ToString());
     }
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -55,20 +50,17 @@ namespace UnityEngine
         /// <summary>Where the log goes; the host prints it.</summary>
         public static Action<LogType, string> Output = (type, text) => Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
         public static void Log(object message) => Output(LogType.Log, message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => Output(LogType.Warning, message?.ToString() ?? "Null");
         public static void LogError(object message) => Output(LogType.Error, message?.ToString() ?? "Null");
         public static void LogException(Exception e) => Output(LogType.Exception, e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
         public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
     public static class Application
     {
         public static void Quit() { UnityPlayer.QuitRequested = true; Debug.Log("Application.Quit"); }
         public static bool isPlaying => true;
-        public static string dataPath => AppContext.BaseDirectory;
     }
 
     public static class Screen
@@ -117,6 +109,5 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 }

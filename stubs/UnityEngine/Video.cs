@@ -20,7 +20,6 @@ namespace UnityEngine.Video
         bool awakePlayed;
 
         public void Play() { isPlaying = true; awakePlayed = true; }
-        public void Pause() { isPlaying = false; }
         public void Stop() { isPlaying = false; time = 0; }
 
         internal static void Step()
