@@ -38,6 +38,14 @@ public class GamePlayer : MonoBehaviourPunCallbacks
         }
     }
 
+    void OnDestroy()
+    {
+        if (NetworkGameManager.sInstance != null)
+        {
+            NetworkGameManager.sInstance.playerList.Remove(this);
+        }
+    }
+
     void Update()
     {
         if (!player.IsLocal)

@@ -469,6 +469,7 @@ public class NetworkGameManager : MonoBehaviourPunCallbacks
                 if (gamePlayer.team == team && gamePlayer.typeSports == PlayerManager.TypeSports.NotSelected)
                 {
                     PlayerManager.TypeSports sport = availableSports[Random.Range(0, availableSports.Count)];
+                    availableSports.Remove(sport);
                     gamePlayer.SetSportProperties(sport);
                 }
             }

@@ -24,6 +24,7 @@ public class SelectionAbilitesPanel : MonoBehaviourPunCallbacks
     /// </summary>
     public override void OnEnable()
     {
+        base.OnEnable();
         playerPanelList = new List<PlayerSelectionInfo>();
         foreach (var team in NetworkGameManager.sInstance.teams)
         {
@@ -94,6 +95,7 @@ public class SelectionAbilitesPanel : MonoBehaviourPunCallbacks
     /// </summary>
     public override void OnDisable()
     {
+        base.OnDisable();
         if(playerPanelList == null)
             return;
         foreach (var playerPanel in playerPanelList)

@@ -198,6 +198,47 @@ public class MatchTests : MatchHostTest
     }
 
     [Fact]
+    public void APlayerLeavingDuringTheSelectionLeavesTheMatchToTheOthers()
+    {
+        StartMatch(0, ("Carol", 0), ("Bob", 1));
+        Run("leave Carol", "frames 2");
+        Assert.Equal(new[] { "Alice" }, Object.FindObjectsOfType<PlayerSelectionInfo>().Select(i => i.nameLabel.text));
+        Run("wait 25");
+        Assert.Equal(HyperBawlGame.GameState.Playing, Manager.gameState);
+        Assert.NotNull(Manager.ball);
+        Assert.Equal("00:54", TextOf("MatchTimer"));
+        AssertNoException();
+    }
+
+    [Fact]
+    public void APlayerLeavingWhilePlayingIsGoneFromTheScoreboardAndTheEndCards()
+    {
+        StartMatch(0, ("Carol", 0), ("Bob", 1));
+        Run("wait 20");
+        Manager.teams[0].score = 1;
+        Run("leave Carol", "frames 2", "hold Info", "frames 2");
+        Assert.Equal(new[] { "Alice", "Bob" }, Object.FindObjectsOfType<PlayerInfo>().Select(i => i.labbelName.text).OrderBy(n => n));
+        Run("release Info", "wait 60");
+        Assert.Equal(new[] { "Alice" }, Object.FindObjectsOfType<StatPlayer>().Select(s => s.playerName.text));
+        AssertNoException();
+    }
+
+    [Fact]
+    public void TeammatesWhoChooseNothingGetDifferentSports()
+    {
+        // The sports are drawn at random: three matches of two full teams leave a repeat little chance to pass.
+        for (int match = 0; match < 3; match++)
+        {
+            Host.Start();
+            StartMatch(0, ("Carol", 0), ("Dave", 0), ("Bob", 1), ("Erin", 1), ("Finn", 1));
+            Run("wait 15");
+            foreach (var team in Manager.playerList.GroupBy(p => p.team.idTeam))
+                Assert.Equal(new[] { PlayerManager.TypeSports.Basketball, PlayerManager.TypeSports.Football, PlayerManager.TypeSports.Rugby },
+                    team.Select(p => p.typeSports).OrderBy(t => t));
+        }
+    }
+
+    [Fact]
     public void TheMasterLeavingGoesBackToTheLobby()
     {
         Run("load NetworkLobbyPhoton", "frames 2", "type PlayerNameInput Alice", "click LoginButton", "frames 3", "room Other 1 8", "frames 1",
