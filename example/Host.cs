@@ -30,6 +30,9 @@ namespace Example
         {
             UnityPlayer.Reset();
             Scenes.Register();
+            // The project's input settings: the main axes also read the keyboard's and the stick's.
+            Input.Bind("Horizontal", "K_MainHorizontal", "J_MainHorizontal");
+            Input.Bind("Vertical", "K_MainVertical", "J_MainVertical");
             UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
             UnityPlayer.Frame();
         }

@@ -406,8 +406,12 @@ namespace Example
             man.ballPositionOnPlayer = Point("BallAnchor", new Vector3(0, 1.45f, 0.8f), go.transform).gameObject;
             man.playerCenter = Point("PlayerCenter", new Vector3(0, 1.3f, 0), go.transform);
             man.vcamFreeLook = Obj("VcamFreeLook", go.transform, typeof(CinemachineVirtualCamera), typeof(CinemachinePOV));
-            man.vcamFreeLook.transform.localPosition = new Vector3(0, 3, -6);
             man.camLockBall = Obj("VcamBallLock", go.transform, typeof(CinemachineVirtualCamera));
+            foreach (GameObject rig in new[] { man.vcamFreeLook, man.camLockBall })
+            {
+                rig.transform.localPosition = new Vector3(0, 3, -6);
+                rig.GetComponent<CinemachineVirtualCamera>().Follow = go.transform;
+            }
             man.targetAim = Obj("TargetAim", go.transform);
             TargetDirectionHelp arrow = Obj("BallArrow", go.transform, typeof(MeshRenderer), typeof(TargetDirectionHelp)).GetComponent<TargetDirectionHelp>();
             arrow.reference = go.transform;

@@ -240,11 +240,15 @@ namespace Example
             Set(player, "respawnPoint", Point("PlayerRespawn", position).gameObject);
             Set(player, "slopeForce", 5f);
             Set(player, "slopeForceRayLength", 1.5f);
-            // The free-look rig looks down the course from its middle; the ball-lock rig waits inactive.
+            // Both rigs follow the player from behind and above; the ball-lock rig waits inactive.
             GameObject freeLook = Obj("VcamFreeLook", null, typeof(CinemachineVirtualCamera), typeof(CinemachinePOV));
-            freeLook.transform.position = new Vector3(6, 4, 16);
             player.vcamFreeLook = freeLook;
             player.cam = Obj("VcamBallLock", null, typeof(CinemachineVirtualCamera));
+            foreach (GameObject rig in new[] { freeLook, player.cam })
+            {
+                rig.transform.position = position + new Vector3(0, 3, -6);
+                rig.GetComponent<CinemachineVirtualCamera>().Follow = go.transform;
+            }
             player.cam.SetActive(false);
             player.prefabsBasketballPlayer = Effect("BasketballAura");
             player.prefabsFootballer = Effect("FootballAura");

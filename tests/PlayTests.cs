@@ -140,6 +140,8 @@ public class PlayTests : MatchHostTest
         Assert.False(Man("Alice").isRespawning);
         Assert.Equal(new Vector3(-6, 0, -30), Man("Alice").transform.position, new ApproxVector());
         Assert.False(Find("RespawnSeconds").GetComponent<Text>().enabled);
+        Run("axis K_MainVertical 1", "wait 1");
+        Assert.True(Man("Alice").transform.position.z > -28);
     }
 
     [Fact]
@@ -221,12 +223,11 @@ public class PlayTests : MatchHostTest
     public void FootballPassAimsAtTheAllyInSightNearTheScreenCentre()
     {
         Play("Football", withCarol: true);
-        // The free-look rig follows its player in the scene: here it is set behind Alice by hand.
         Place("Alice", 0, -10);
-        Man("Alice").vcamFreeLook.transform.position = new Vector3(0, 3, -16);
         Place("Carol", 0, 5);
         GiveBall("Alice");
-        Run("frames 2");
+        // The view looks down a little, on Carol.
+        Run("axis \"Mouse Y\" -1", "frames 1", "axis \"Mouse Y\" 0", "frames 2");
         FootballSkill football = Man("Alice").GetComponent<FootballSkill>();
         Assert.Equal(Man("Carol"), football.allyToThrow);
         Assert.True(Man("Alice").useTargetToAim);
@@ -281,6 +282,7 @@ public class PlayTests : MatchHostTest
         Run("press RB_Button");
         Assert.Equal("Bob", TextOf("SpectatedName"));
         Assert.True(Man("Bob").vcamFreeLook.activeSelf);
+        Assert.Equal(Man("Bob").vcamFreeLook.transform.position, Manager.MainCam.transform.position);
         Run("press RB_Button");
         Assert.Equal("Carol", TextOf("SpectatedName"));
         Assert.False(Man("Bob").vcamFreeLook.activeSelf);

@@ -21,6 +21,17 @@ public class TutoMovesTests : TutoTest
     }
 
     [Fact]
+    public void TheViewTurnsWithTheLookAxisAndTheRunAndTheAimFollowIt()
+    {
+        Run("axis \"Mouse X\" 1", "wait 0.3", "axis \"Mouse X\" 0", "axis K_MainVertical 1", "wait 1", "axis K_MainVertical 0", "frames 1");
+        Assert.Equal(90f, Camera.main.transform.eulerAngles.y, 1);
+        Assert.True(PlayerGo.transform.position.x > 1.5f);
+        Assert.Equal(0f, PlayerGo.transform.position.z, 1);
+        Vector3 aim = Find("AimMarker").transform.position - PlayerGo.transform.position;
+        Assert.True(aim.x > 20 && Mathf.Abs(aim.z) < 1);
+    }
+
+    [Fact]
     public void JumpLandsAndCanBeMadeAgainAfterItsLandingEvent()
     {
         Run("frames 2", "press A_Button", "wait 0.3");

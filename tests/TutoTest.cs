@@ -23,8 +23,8 @@ public abstract class TutoTest : HostTest
         Assert.True(done(), $"{axis} {value}: not reached");
     }
 
-    protected void DoTheMoves() => Run("axis Vertical 1", "frames 1", "axis Vertical -1", "frames 1", "axis Vertical 0",
-        "axis Horizontal 1", "frames 1", "axis Horizontal -1", "frames 1", "axis Horizontal 0");
+    protected void DoTheMoves() => Run("axis K_MainVertical 1", "frames 1", "axis K_MainVertical -1", "frames 1", "axis K_MainVertical 0",
+        "axis K_MainHorizontal 1", "frames 1", "axis K_MainHorizontal -1", "frames 1", "axis K_MainHorizontal 0");
 
     /// <summary>Runs to the ball, catches it and carries it through the charging base.</summary>
     protected void CatchAndCharge()

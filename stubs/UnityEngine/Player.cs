@@ -201,6 +201,7 @@ namespace UnityEngine
             AI.NavMeshAgent.Step();
             Video.VideoPlayer.Step();
             Call("Update", b => b.started);
+            Cinemachine.CinemachineVirtualCamera.Step();
             StepCoroutines(false);
             RunInvokes();
             Call("LateUpdate", b => b.started);

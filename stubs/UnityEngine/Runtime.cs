@@ -25,17 +25,22 @@ namespace UnityEngine
     {
         static readonly HashSet<string> held = new HashSet<string>(), down = new HashSet<string>(), up = new HashSet<string>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        static readonly Dictionary<string, string[]> bindings = new Dictionary<string, string[]>();
 
         /// <summary>The host's side: a button or key goes down, goes up, an axis takes a value.</summary>
         public static void Press(string name) { if (held.Add(name)) down.Add(name); }
         public static void Release(string name) { if (held.Remove(name)) up.Add(name); }
         public static void SetAxis(string name, float value) => axes[name] = value;
+        /// <summary>The host's side: the input settings' bindings, as Unity's Input Manager holds them; the axis also reads those inputs.</summary>
+        public static void Bind(string axis, params string[] inputs) => bindings[axis] = inputs;
         internal static void EndFrame() { down.Clear(); up.Clear(); }
         internal static void ResetAll() { held.Clear(); down.Clear(); up.Clear(); axes.Clear(); }
 
         public static bool anyKey => held.Count > 0;
         /// <summary>A virtual input is an axis and a button at once: a held button reads as 1 where no axis value is set.</summary>
-        public static float GetAxis(string name) => axes.TryGetValue(name, out float v) && v != 0 ? v : held.Contains(name) ? 1 : 0;
+        static float Read(string name) => axes.TryGetValue(name, out float v) && v != 0 ? v : held.Contains(name) ? 1 : 0;
+        /// <summary>An axis with bindings adds what they read, clamped to -1..1.</summary>
+        public static float GetAxis(string name) => bindings.TryGetValue(name, out string[] bound) ? Mathf.Clamp(Read(name) + bound.Sum(Read), -1, 1) : Read(name);
         public static float GetAxisRaw(string name) { float v = GetAxis(name); return v > 0 ? 1 : v < 0 ? -1 : 0; }
         public static bool GetButton(string name) => held.Contains(name);
         public static bool GetButtonDown(string name) => down.Contains(name);
