@@ -19,6 +19,17 @@ namespace Example
         readonly TextWriter output;
         public bool Quit => UnityPlayer.QuitRequested;
 
+        /// <summary>The banks' data: each one-shot event's length in seconds. Music and ambiences loop.</summary>
+        static readonly (string path, float seconds)[] OneShotLengths =
+        {
+            ("event:/UI/Click", 0.3f), ("event:/UI/Hover", 0.3f), ("event:/Tuto/Door", 2.5f),
+            ("event:/Player/Slide", 0.8f), ("event:/Player/Step1", 0.3f), ("event:/Player/Step2", 0.3f), ("event:/Player/Goal", 3),
+            ("event:/Player/Beacon", 1.5f), ("event:/Player/UltRugby", 2), ("event:/Player/ReadyForUlt", 1.5f), ("event:/Player/Tackle", 0.6f),
+            ("event:/Player/UltBasket", 2), ("event:/Player/SpawnBall", 1.5f), ("event:/Player/LaunchBall", 0.8f), ("event:/Player/Victory", 6),
+            ("event:/Player/UltFootball", 2), ("event:/Player/WallRide", 1), ("event:/Player/Death", 2), ("event:/Player/Tackled", 1),
+            ("event:/Match/ChooseSkill", 15), ("event:/Match/Start", 5), ("event:/Match/BallDischarge", 1.5f),
+        };
+
         public Host(TextWriter output)
         {
             this.output = output;
@@ -33,6 +44,7 @@ namespace Example
             // The project's input settings: the main axes also read the keyboard's and the stick's.
             Input.Bind("Horizontal", "K_MainHorizontal", "J_MainHorizontal");
             Input.Bind("Vertical", "K_MainVertical", "J_MainVertical");
+            foreach (var (path, seconds) in OneShotLengths) FMODUnity.RuntimeManager.Lengths[path] = seconds;
             UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
             UnityPlayer.Frame();
         }

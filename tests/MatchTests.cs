@@ -247,5 +247,6 @@ public class MatchTests : MatchHostTest
         Run("leave \"Other #1\"", "frames 3");
         Assert.Equal("NetworkLobbyPhoton", SceneManager.GetActiveScene().name);
         Assert.False(PhotonNetwork.IsConnected);
+        AssertNoException();
     }
 }

@@ -112,6 +112,25 @@ public class MenuTests : HostTest
         Assert.Equal(1, HoverStarts());
     }
 
+    [Fact]
+    public void OneShotSoundsEndSoManyStillPlay()
+    {
+        EnterMenu();
+        Run("wait 3.1", "click Settings");
+        System.Func<bool> clickPlaying = () => FMODUnity.RuntimeManager.Instances.Any(i => i.Path == "event:/UI/Click" && i.State != PLAYBACK_STATE.STOPPED);
+        Assert.True(clickPlaying());
+        Run("wait 3");
+        Assert.False(clickPlaying());
+        Assert.Equal(PLAYBACK_STATE.PLAYING, Sound("event:/Ambiance/Menu").State);
+
+        for (int i = 0; i < 20; i++)
+        {
+            Manager<SoundManagerBis>().PlaySound("event:/UI/Hover");
+            Run("wait 0.5");
+        }
+        Assert.Equal(20, HoverStarts());
+    }
+
     static int HoverStarts() => FMODUnity.RuntimeManager.Instances.FindAll(s => s.Path == "event:/UI/Hover").Sum(s => s.Starts);
 
     [Fact]

@@ -97,6 +97,11 @@ public class PlayTests : MatchHostTest
         Assert.Equal(-1, Ball.idTeam);
         Assert.Null(Man("Alice").ballChild);
         Assert.Equal(0, gauge.fillAmount);
+
+        // She walks off the ball dropped at her feet.
+        Vector3 before = Man("Alice").transform.position;
+        Run("axis K_MainHorizontal 1", "wait 1", "axis K_MainHorizontal 0");
+        Assert.True(Vector3.Distance(before, Man("Alice").transform.position) > 1);
     }
 
     [Fact]

@@ -32,8 +32,8 @@ public class TutoBallTests : TutoTest
         Run("wait 1.5");
         Assert.True(Tuto.scoreAGoal);
         Assert.True(BallAt.z > 30);
-        Assert.Equal(PLAYBACK_STATE.STOPPED, Sound("event:/Player/Goal").State);
-        Assert.Equal(PLAYBACK_STATE.PLAYING, Sound("event:/Player/LaunchBall").State);
+        Assert.Equal(0, Sound("event:/Player/Goal").Starts);
+        Assert.Equal(1, Sound("event:/Player/LaunchBall").Starts);
     }
 
     [Fact]

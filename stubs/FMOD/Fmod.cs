@@ -1,6 +1,7 @@
 // Stand-in for FMOD Studio (FMOD, FMOD.Studio) and its Unity integration (FMODUnity): event
-// instances are handles on a playback state, a volume and 3D attributes. Nothing is heard; the
-// host lists the events (RuntimeManager.Instances).
+// instances are handles on a playback state, a volume and 3D attributes; a one-shot event stops by
+// itself after its length (the banks' data, given by the host), any other loops until stopped.
+// Nothing is heard; the host lists the events (RuntimeManager.Instances).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -29,6 +30,7 @@ namespace FMOD.Studio
         public bool Released;
         public int Starts;
         internal int startedFrame;
+        internal float startedAt;
     }
 
     public struct EventInstance
@@ -41,7 +43,7 @@ namespace FMOD.Studio
         RESULT Do(Action<EventState> a) { if (!Valid) return RESULT.ERR_INVALID_HANDLE; a(state); return RESULT.OK; }
 
         public bool isValid() => Valid;
-        public RESULT start() => Do(s => { s.State = PLAYBACK_STATE.STARTING; s.startedFrame = Time.frameCount; s.Starts++; });
+        public RESULT start() => Do(s => { s.State = PLAYBACK_STATE.STARTING; s.startedFrame = Time.frameCount; s.startedAt = Time.time; s.Starts++; });
         public RESULT stop(STOP_MODE mode) => Do(s => s.State = PLAYBACK_STATE.STOPPED);
         public RESULT release() => Do(s => s.Released = true);
         public RESULT setVolume(float volume) => Do(s => s.Volume = volume);
@@ -68,11 +70,18 @@ namespace FMODUnity
             return new EventInstance(s);
         }
 
-        /// <summary>A started event is PLAYING from the next frame.</summary>
+        /// <summary>The banks' data: the length in seconds of each one-shot event; an event without one loops.</summary>
+        public static readonly Dictionary<string, float> Lengths = new Dictionary<string, float>();
+
+        /// <summary>A started event is PLAYING from the next frame; a one-shot is STOPPED once its length has passed.</summary>
         internal static void Step()
         {
             foreach (EventState s in Instances)
+            {
                 if (s.State == PLAYBACK_STATE.STARTING && s.startedFrame < Time.frameCount) s.State = PLAYBACK_STATE.PLAYING;
+                if (s.State != PLAYBACK_STATE.STOPPED && Lengths.TryGetValue(s.Path, out float length) && Time.time - s.startedAt >= length)
+                    s.State = PLAYBACK_STATE.STOPPED;
+            }
         }
         internal static void Reset() => Instances.Clear();
     }

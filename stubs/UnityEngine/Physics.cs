@@ -70,11 +70,13 @@ namespace UnityEngine
         public CollisionFlags collisionFlags { get; private set; }
         internal override Vector3 LocalSize => new Vector3(radius * 2, Math.Max(height, radius * 2), radius * 2);
 
-        /// <summary>Moves, lands on top of solid colliders, is stopped by their sides, and tells the scripts what it met.</summary>
+        /// <summary>Moves, lands on top of solid colliders, is stopped by their sides (not by one it already
+        /// overlapped before the move), and tells the scripts what it met.</summary>
         public CollisionFlags Move(Vector3 motion)
         {
             Vector3 start = transform.position;
             float bottomBefore = bounds.min.y;
+            Bounds before = new Bounds(bounds.center, bounds.size - Vector3.one * 1e-3f);
             transform.position = start + motion;
             CollisionFlags flags = CollisionFlags.None;
             var hits = new List<(Collider other, Vector3 normal)>();
@@ -94,7 +96,7 @@ namespace UnityEngine
                     flags |= CollisionFlags.Above;
                     hits.Add((other, Vector3.down));
                 }
-                else
+                else if (!before.Intersects(b))
                 {
                     transform.position -= new Vector3(motion.x, 0, motion.z);
                     flags |= CollisionFlags.Sides;

@@ -228,8 +228,7 @@ namespace UnityEngine
             string name = pendingScene;
             AsyncOperation op = pendingOperation;
             pendingScene = null; pendingOperation = null;
-            foreach (GameObject go in LiveObjects().Where(o => o.kind == ObjectKind.Scene && o.transform.parent == null))
-                DestroyNow(go);
+            DestroyObjects(LiveObjects().Where(o => o.kind == ObjectKind.Scene && o.transform.parent == null).ToList());
             objects.RemoveAll(o => o.destroyed);
             coroutines.RemoveAll(c => c.owner.destroyed);
             invokes.RemoveAll(i => i.owner.destroyed);
@@ -336,20 +335,28 @@ namespace UnityEngine
 
         internal static void DestroyNow(Object obj)
         {
-            if (obj is GameObject go)
-            {
-                foreach (Transform child in go.transform.children.ToList()) DestroyNow(child.gameObject);
-                bool active = go.activeInHierarchy;
-                foreach (Component c in go.components.ToList()) DestroyComponent(c, active);
-                go.destroyed = true;
-                go.transform.parentTransform?.children.Remove(go.transform);
-            }
+            if (obj is GameObject go) DestroyObjects(new List<GameObject> { go });
             else if (obj is Component c && !(c is Transform))
             {
                 DestroyComponent(c, c.gameObject.activeInHierarchy);
                 c.gameObject.components.Remove(c);
             }
             else obj.destroyed = true;
+        }
+
+        /// <summary>Objects go with their hierarchies: OnDisable reaches every enabled script of them before
+        /// any gets OnDestroy, children first.</summary>
+        static void DestroyObjects(List<GameObject> roots)
+        {
+            var all = new List<GameObject>();
+            void Add(GameObject o) { foreach (Transform child in o.transform.children.ToList()) Add(child.gameObject); all.Add(o); }
+            roots.ForEach(Add);
+            var scripts = all.SelectMany(o => o.components.ToList().Select(c => (c, active: o.activeInHierarchy))).ToList();
+            foreach (var (c, active) in scripts)
+                if (active && c is MonoBehaviour m && m.awakened && m.isEnabled && !m.destroyed) Send(m, "OnDisable");
+            foreach (var (c, _) in scripts) DestroyComponent(c, false);
+            foreach (GameObject o in all) o.destroyed = true;
+            foreach (GameObject root in roots) root.transform.parentTransform?.children.Remove(root.transform);
         }
 
         static void DestroyComponent(Component c, bool active)
