@@ -132,6 +132,7 @@ namespace Example
             Button button = MenuButton(name, parent, null, new Vector2(0, 0), (main, "OnMapButtonClicked"));
             SelectionMapButton map = button.gameObject.AddComponent<SelectionMapButton>();
             map.mapNameText = button.GetComponentInChildren<Text>();
+            map.mapNameText.text = main.onlineScene;
             return map;
         }
     }

@@ -14,6 +14,7 @@ namespace Example
 {
     public static partial class Scenes
     {
+        const string MatchMusic = "event:/Music/Match";
         public static readonly string[] TimeSounds = { "event:/Match/ChooseSkill", "event:/Match/Start", "event:/Match/BallDischarge" };
 
         static void RegisterMatchPrefabs()
@@ -72,6 +73,10 @@ namespace Example
                 return go;
             });
             Obj("SoundTime", null, typeof(SoundTime)).GetComponent<SoundTime>().soundName = TimeSounds;
+            GameObject music = Obj("MatchMusic", null, typeof(FMODUnity.StudioEventEmitter), typeof(SetVolume));
+            music.GetComponent<FMODUnity.StudioEventEmitter>().Event = MatchMusic;
+            music.GetComponent<FMODUnity.StudioEventEmitter>().PlayOnStart = true;
+            Obj("SpectatorViewManager", null, typeof(SpectatorViewManager));
 
             // Down the middle lane: the ball's spawn, two bases, then the goal at the north end. A
             // bumper and a ride wall stand to the west; whoever falls off the field lands in the

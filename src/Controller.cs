@@ -39,6 +39,8 @@ public class Controller : MonoBehaviour
             // Keeps the previous y, so a jump set this frame or earlier carries on while grounded.
             moveDirection = new Vector3(Input.GetAxis("Horizontal"), moveDirection.y, Input.GetAxis("Vertical"));
             moveDirection = transform.TransformDirection(moveDirection);
+            moveDirection.x *= speed;
+            moveDirection.z *= speed;
             // Touching ground re-arms the wall jump and forgets the last wall.
             canWallJump = true;
             lastNameWall = "";
@@ -71,8 +73,6 @@ public class Controller : MonoBehaviour
         }
         else
         {
-            moveDirection.x *= speed;
-            moveDirection.z *= speed;
             moveDirection.y -= gravity * Time.deltaTime;
         }
         characterController.Move(moveDirection * Time.deltaTime);

@@ -24,7 +24,7 @@ public class CountdownTimer : MonoBehaviourPunCallbacks
 
         if (PhotonNetwork.InRoom && PhotonNetwork.IsMasterClient)
         {
-            PhotonNetwork.CurrentRoom.SetCustomProperties(new Hashtable { { COUNTDOWN_END_TIME, Time.time + seconds } });
+            PhotonNetwork.CurrentRoom.SetCustomProperties(new Hashtable { { COUNTDOWN_END_TIME, PhotonNetwork.Time + seconds } });
         }
     }
 
@@ -64,7 +64,7 @@ public class CountdownTimer : MonoBehaviourPunCallbacks
             return;
         }
 
-        timeLeft = Mathf.Max(0, (float)endTime - Time.time);
+        timeLeft = Mathf.Max(0, (float)((double)endTime - PhotonNetwork.Time));
         isRunning = timeLeft > 0;
     }
 }

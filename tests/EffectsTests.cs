@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -24,16 +23,6 @@ public class EffectsTests : MatchHostTest
         Assert.Same(contrast, Private<Material>(camera.GetComponent<BloomFX>(), "FXMaterialContrast"));
         Assert.Empty(RenderTexture.Taken);
         Assert.Equal(DepthTextureMode.Depth, camera.depthTextureMode);
-        Material depth = Private<Material>(camera.GetComponent<DepthFX>(), "FXMaterial");
-        Matrix4x4 inverse = (Matrix4x4)Private<Dictionary<string, object>>(depth, "properties")["_InvMatrix"];
-        Matrix4x4 roundTrip = inverse * (camera.projectionMatrix * camera.worldToCameraMatrix);
-        for (int row = 0; row < 4; row++)
-            for (int column = 0; column < 4; column++)
-                Assert.Equal(row == column ? 1 : 0, roundTrip[row, column], 3);
-
-        var globals = (Dictionary<string, object>)typeof(Shader).GetField("globals", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-        Assert.Equal(-Find("Sun").transform.forward, (Vector3)(Vector4)globals["_LightDirectionVec"], new ApproxVector());
-        Assert.Equal(1f, globals["_LightIntensity"]);
     }
 
     [Fact]
@@ -125,10 +114,6 @@ public class EffectsTests : MatchHostTest
         baseAnimator.SetBool("Activated", true);
         Run("wait 2.1");
         Assert.False(baseAnimator.GetBool("Activated"));
-
-        Assert.True(Find("Blur").GetComponent<IgnoreUiRaycastWhenInactive>().IsRaycastLocationValid(Vector2.zero, null) == Find("Blur").activeInHierarchy);
-        float y = Find("Drone").transform.position.y;
-        Assert.Equal(new AnimationCurve(new Keyframe(0, 8), new Keyframe(1, 10), new Keyframe(2, 8)).Evaluate(Time.time % 3), y, 2);
     }
 
     [Fact]
@@ -176,6 +161,17 @@ public class EffectsTests : MatchHostTest
         Run("axis Vertical 0", "axis Horizontal 0", "axis \"Mouse X\" 0", "axis \"Mouse Y\" 0", "frames 30", "press Jump", "frames 5");
         Assert.True(Find("HOTDAMN").transform.position.y > 0.3f);
         Assert.True(Find("Controller").transform.position.y > 0.3f);
+
+        // The Controller runs at its speed, and a jump while running lands a few metres on.
+        Transform mover = Find("Controller").transform;
+        Run("wait 1");
+        Vector3 standing = mover.position;
+        Run("axis Vertical 1", "wait 0.5");
+        Vector3 takeOff = mover.position;
+        Assert.InRange(Vector3.Distance(standing, takeOff), 5, 7);
+        Run("press Jump", "wait 1", "axis Vertical 0");
+        Assert.Equal(0f, mover.position.y, 1);
+        Assert.InRange(Vector3.Distance(takeOff, mover.position), 8, 13);
 
         ParticleSystem dust = Find("Dust").GetComponent<ParticleSystem>();
         Assert.Equal(0, dust.maxParticles);

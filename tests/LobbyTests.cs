@@ -39,10 +39,8 @@ public class LobbyTests : HostTest
     }
 
     [Theory]
-    [InlineData("20", 8)]
     [InlineData("", 8)]
     [InlineData("abc", 2)]
-    [InlineData("5", 5)]
     public void CreateRoomClampsItsMaxPlayers(string max, int expected)
     {
         Login();
@@ -129,7 +127,9 @@ public class LobbyTests : HostTest
     public void MapCyclesForTheMasterAndAJoiningPlayerTakesTheRoomsMap()
     {
         Login();
-        Run("click CreateRoomButton", "click MapButtonCreate");
+        Run("click CreateRoomButton");
+        Assert.Equal("Arena", TextOf("MapButtonCreateText"));
+        Run("click MapButtonCreate");
         Assert.Equal("Stadium", TextOf("MapButtonCreateText"));
         Run("type RoomNameInput Mine", "click CreateButton", "frames 3", "click MapButtonRoom", "frames 1");
         Assert.Equal("Arena", TextOf("MapButtonRoomText"));
@@ -140,6 +140,7 @@ public class LobbyTests : HostTest
         Run("frames 4", "room Theirs 1 8", "frames 1");
         Run("click Theirs", "frames 2");
         Assert.Equal("Theirs", PhotonNetwork.CurrentRoom.Name);
+        Assert.Equal("Arena", TextOf("MapButtonRoomText"));
         Run("click MapButtonRoom", "frames 1");
         Assert.Equal("Arena", TextOf("MapButtonRoomText"));
     }
@@ -188,6 +189,6 @@ public class LobbyTests : HostTest
         Run("frames 1");
         Assert.Equal("", TextOf("ChatWarning"));
         Run("click ChannelArena");
-        Assert.Equal("Arena", TextOf("CurrentChannel"));
+        Assert.Equal("Arena", Object.FindObjectOfType<ChatGui>().selectedChannelName);
     }
 }

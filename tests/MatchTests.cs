@@ -89,6 +89,15 @@ public class MatchTests : MatchHostTest
     }
 
     [Fact]
+    public void TheMapsMusicPlaysAtTheMenusMusicVolume()
+    {
+        Run("press Return", "frames 1", "wait 3.1", "click Settings", "click Volume", "slide MusicSlider 0.3");
+        StartMatch(0);
+        Assert.Equal(FMOD.Studio.PLAYBACK_STATE.PLAYING, Sound("event:/Music/Match").State);
+        Assert.Equal(0.3f, Sound("event:/Music/Match").Volume, 3);
+    }
+
+    [Fact]
     public void KeysRespawnTheBallToggleTheHudAndOpenTheOptions()
     {
         StartMatch(0);

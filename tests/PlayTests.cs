@@ -277,6 +277,15 @@ public class PlayTests : MatchHostTest
     }
 
     [Fact]
+    public void RightArrowMovesTheViewToTheNextPlayer()
+    {
+        Play();
+        Assert.Contains("Don't pick", Run("press RightArrow"));
+        Assert.True(Man("Bob").vcamFreeLook.activeSelf);
+        Assert.Equal(Man("Bob").vcamFreeLook.transform.position, Manager.MainCam.transform.position);
+    }
+
+    [Fact]
     public void ASpectatorFollowsPlayersAndHidesTheUi()
     {
         StartMatch(2, ("Bob", 0), ("Carol", 1));

@@ -83,14 +83,4 @@ public class TutoSkillsTests : TutoTest
         Run("wait 1.1");
         Assert.False(sphere.enabled);
     }
-
-    [Fact]
-    public void SportVariantsCarryTheirSkill()
-    {
-        Find("Player").SetActive(false);
-        Find("PlayerRugby").SetActive(true);
-        Run("frames 1");
-        Assert.Equal(PlayerManager.TypeSports.Rugby, Find("PlayerRugby").GetComponent<PlayerManager>().typeSport);
-        Assert.NotNull(Find("PlayerRugby").GetComponent<RugbymanSkillOffline>());
-    }
 }

@@ -43,7 +43,9 @@ namespace Photon.Pun
         public static float LevelLoadingProgress => levelLoad == null ? 0 : levelLoad.progress;
 
         /// <summary>The local server's round trip: an answer comes one frame later.</summary>
-        public static int GetPing() => Mathf.RoundToInt(Time.deltaTime * 1000);
+        public static int GetPing() => Mathf.RoundToInt(UnityEngine.Time.deltaTime * 1000);
+        /// <summary>The room's shared clock in seconds: the local server's time, which runs on the process's frame clock.</summary>
+        public static double Time => UnityEngine.Time.time;
 
         internal static void Reset()
         {
