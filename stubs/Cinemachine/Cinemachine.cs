@@ -12,7 +12,6 @@ namespace Cinemachine
     public struct LensSettings
     {
         public float FieldOfView;
-        public float NearClipPlane, FarClipPlane;
     }
 
     [Serializable]
@@ -48,7 +47,7 @@ namespace Cinemachine
     /// no POV it aims at it. The live one is the active one enabled last.</summary>
     public class CinemachineVirtualCamera : MonoBehaviour
     {
-        public LensSettings m_Lens = new LensSettings { FieldOfView = 60, NearClipPlane = 0.3f, FarClipPlane = 1000 };
+        public LensSettings m_Lens = new LensSettings { FieldOfView = 60 };
         public Transform LookAt, Follow;
         public T GetCinemachineComponent<T>() where T : CinemachineComponentBase => GetComponent<T>();
 

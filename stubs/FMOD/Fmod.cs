@@ -17,7 +17,7 @@ namespace FMOD
 
 namespace FMOD.Studio
 {
-    public enum PLAYBACK_STATE { PLAYING, SUSTAINING, STOPPED, STARTING, STOPPING }
+    public enum PLAYBACK_STATE { PLAYING, STOPPED, STARTING, STOPPING }
     public enum STOP_MODE { ALLOWFADEOUT, IMMEDIATE }
 
     /// <summary>The state behind a handle.</summary>

@@ -10,7 +10,7 @@ using UnityEngine;
 
 namespace Photon.Pun
 {
-    public enum RpcTarget { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
+    public enum RpcTarget { All, Others, MasterClient, OthersBuffered }
 
     [AttributeUsage(AttributeTargets.Method)] public sealed class PunRPC : Attribute { }
 

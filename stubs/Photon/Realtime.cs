@@ -22,7 +22,7 @@ namespace Photon.Realtime
 {
     using ExitGames.Client.Photon;
 
-    public enum DisconnectCause { None, ExceptionOnConnect, Exception, ServerTimeout, ClientTimeout, DisconnectByServerLogic, DisconnectByClientLogic, MaxCcuReached }
+    public enum DisconnectCause { DisconnectByClientLogic }
 
     public class Player
     {

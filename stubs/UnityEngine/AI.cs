@@ -7,7 +7,7 @@ namespace UnityEngine.AI
 {
     public class NavMeshAgent : Behaviour
     {
-        public float speed = 3.5f, angularSpeed = 120, acceleration = 8, stoppingDistance;
+        public float speed = 3.5f, acceleration = 8, stoppingDistance;
         public bool isStopped, updateRotation = true;
         Vector3 target;
         bool hasTarget;

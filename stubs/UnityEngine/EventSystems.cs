@@ -11,10 +11,7 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public Vector2 position;
-        public GameObject pointerEnter;
-        public GameObject pointerPress;
         public Camera pressEventCamera;
-        public Camera enterEventCamera;
     }
 
     public interface IEventSystemHandler { }
@@ -22,7 +19,7 @@ namespace UnityEngine.EventSystems
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
+    public enum EventTriggerType { PointerEnter, PointerExit, PointerClick }
 
     public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerClickHandler
     {
@@ -70,7 +67,7 @@ namespace UnityEngine.EventSystems
         static PointerEventData Data(GameObject go)
         {
             Camera cam = EventCamera(go);
-            return new PointerEventData { position = ScreenPoint(go), pointerEnter = go, pointerPress = go, pressEventCamera = cam, enterEventCamera = cam };
+            return new PointerEventData { position = ScreenPoint(go), pressEventCamera = cam };
         }
 
         /// <summary>The pointer only reaches what is on the screen.</summary>

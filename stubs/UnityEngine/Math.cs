@@ -239,7 +239,6 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public const float Epsilon = float.Epsilon;
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int i) => Math.Abs(i);
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
@@ -335,37 +334,8 @@ namespace UnityEngine
         }
     }
 
-    public struct GradientColorKey
-    {
-        public Color color; public float time;
-        public GradientColorKey(Color color, float time) { this.color = color; this.time = time; }
-    }
-
-    public struct GradientAlphaKey
-    {
-        public float alpha, time;
-        public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
-    }
-
     [Serializable]
-    public class Gradient
-    {
-        public GradientColorKey[] colorKeys = { new GradientColorKey(Color.white, 0) };
-        public GradientAlphaKey[] alphaKeys = { new GradientAlphaKey(1, 0) };
-        public Color Evaluate(float t)
-        {
-            Color c = colorKeys[0].color;
-            for (int i = 1; i < colorKeys.Length; i++)
-                if (t >= colorKeys[i - 1].time)
-                    c = Color.Lerp(colorKeys[i - 1].color, colorKeys[i].color, Mathf.InverseLerp(colorKeys[i - 1].time, colorKeys[i].time, t));
-            float a = alphaKeys[0].alpha;
-            for (int i = 1; i < alphaKeys.Length; i++)
-                if (t >= alphaKeys[i - 1].time)
-                    a = Mathf.Lerp(alphaKeys[i - 1].alpha, alphaKeys[i].alpha, Mathf.InverseLerp(alphaKeys[i - 1].time, alphaKeys[i].time, t));
-            c.a = a;
-            return c;
-        }
-    }
+    public class Gradient { }
 
     public struct LayerMask
     {

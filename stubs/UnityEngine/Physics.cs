@@ -7,8 +7,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
     [Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
     public class Collider : Component
@@ -64,7 +62,7 @@ namespace UnityEngine
 
     public class CharacterController : Collider
     {
-        public float height = 2, radius = 0.5f, slopeLimit = 45, stepOffset = 0.3f, skinWidth = 0.08f;
+        public float height = 2, radius = 0.5f, stepOffset = 0.3f;
         public bool isGrounded { get; private set; }
         public Vector3 velocity { get; private set; }
         public CollisionFlags collisionFlags { get; private set; }
@@ -108,7 +106,7 @@ namespace UnityEngine
             velocity = (transform.position - start) / Time.deltaTime;
             foreach (var (other, normal) in hits)
             {
-                var hit = new ControllerColliderHit { controller = this, collider = other, normal = normal, point = transform.position, moveDirection = motion.normalized, moveLength = motion.magnitude };
+                var hit = new ControllerColliderHit { controller = this, collider = other, normal = normal, point = transform.position, moveDirection = motion.normalized };
                 foreach (MonoBehaviour m in GetComponents<MonoBehaviour>()) UnityPlayer.Send(m, "OnControllerColliderHit", hit);
             }
             return flags;
@@ -119,19 +117,7 @@ namespace UnityEngine
     {
         public Vector3 velocity, angularVelocity;
         public bool useGravity = true, isKinematic, freezeRotation;
-        public float mass = 1, drag, angularDrag = 0.05f;
         public Vector3 position { get => transform.position; set => transform.position = value; }
-        public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
-        public void AddForce(Vector3 force, ForceMode mode)
-        {
-            switch (mode)
-            {
-                case ForceMode.Force: velocity += force / mass * Time.deltaTime; break;
-                case ForceMode.Acceleration: velocity += force * Time.deltaTime; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                default: velocity += force; break;
-            }
-        }
     }
 
     public struct RaycastHit
@@ -155,7 +141,6 @@ namespace UnityEngine
         public CharacterController controller;
         public Collider collider;
         public Vector3 point, normal, moveDirection;
-        public float moveLength;
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
         public Rigidbody rigidbody => collider.attachedRigidbody;
@@ -237,8 +222,6 @@ namespace UnityEngine
             hit = hits.OrderBy(h => h.distance).FirstOrDefault();
             return hits.Length > 0;
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = -1) =>
-            Raycast(origin, direction, out _, maxDistance, layerMask);
 
         /// <summary>Every collider box the ray meets within the distance, with point, normal and distance; not those it starts in.
         /// Unity leaves the order undefined; here the nearest comes first.</summary>

@@ -257,11 +257,6 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in coroutines.Where(c => c.owner == owner && (routine == null || c.routine == routine))) c.stopped = true;
-        }
-
         static void Step(Coroutine co)
         {
             co.steppedFrame = Time.frameCount;
@@ -303,7 +298,6 @@ namespace UnityEngine
 
         internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat) => invokes.Add((owner, method, Time.time + time, repeat));
         internal static void CancelInvoke(MonoBehaviour owner, string method) => invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour owner, string method) => invokes.Any(i => i.owner == owner && i.method == method);
 
         static void RunInvokes()
         {

@@ -8,9 +8,9 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, DontSave = 52, HideAndDontSave = 61 }
-    public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2 }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7, ARGB = 0 }
+    public enum HideFlags { None = 0, HideAndDontSave = 61 }
+    public enum DepthTextureMode { None = 0, Depth = 1 }
+    public enum RenderTextureFormat { ARGB32 = 0 }
 
     /// <summary>The stand-in renderer has no graphics device.</summary>
     public static class SystemInfo
@@ -89,7 +89,6 @@ namespace UnityEngine
     {
         /// <summary>Draws nothing; counts the blits.</summary>
         public static int BlitCount { get; private set; }
-        public static void Blit(Texture source, RenderTexture dest) => BlitCount++;
         public static void Blit(Texture source, RenderTexture dest, Material mat) => BlitCount++;
     }
 
@@ -139,11 +138,10 @@ namespace UnityEngine
     {
         Vector3[] points = new Vector3[0];
         public int positionCount { get => points.Length; set => Array.Resize(ref points, value); }
-        public Color startColor = Color.white, endColor = Color.white;
+        public Color startColor = Color.white;
         public void SetPosition(int index, Vector3 p) => points[index] = p;
     }
 
-    public class TrailRenderer : Renderer { }
 
     public class TextMesh : Component
     {
@@ -152,7 +150,7 @@ namespace UnityEngine
         public int fontSize;
     }
 
-    public enum LightType { Spot, Directional, Point, Area }
+    public enum LightType { Directional = 1, Point = 2 }
 
     public class Light : Behaviour
     {

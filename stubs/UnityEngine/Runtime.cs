@@ -19,7 +19,7 @@ namespace UnityEngine
         internal static void Reset() { time = 0; frameCount = 0; timeScale = 1; fixedDeltaTime = 0.02f; }
     }
 
-    public enum KeyCode { None, A, B, C, D, E, H, M, T, Escape, Return, Space, RightArrow, LeftArrow, UpArrow, DownArrow }
+    public enum KeyCode { A, C, H, M, T, Escape, RightArrow }
 
     public static class Input
     {
@@ -48,7 +48,7 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => down.Contains(key.ToString());
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Log, Exception }
 
     public static class Debug
     {
@@ -57,15 +57,12 @@ namespace UnityEngine
         public static void Log(object message) => Output(LogType.Log, message?.ToString() ?? "Null");
         public static void LogError(object message) => Output(LogType.Error, message?.ToString() ?? "Null");
         public static void LogException(Exception e) => Output(LogType.Exception, e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
     }
 
     public static class Application
     {
         public static void Quit() { UnityPlayer.QuitRequested = true; Debug.Log("Application.Quit"); }
-        public static bool isPlaying => true;
     }
 
     public static class Screen
@@ -74,7 +71,7 @@ namespace UnityEngine
         public static int height { get; set; } = 1080;
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
+    public enum CursorLockMode { None, Locked }
 
     public static class Cursor
     {
@@ -84,7 +81,7 @@ namespace UnityEngine
         public static void SetCursor(Texture2D tex, Vector2 hotspot, CursorMode mode) { texture = tex; }
     }
 
-    public enum CursorMode { Auto, ForceSoftware }
+    public enum CursorMode { Auto }
 
     public class TextAsset : Object
     {

@@ -5,7 +5,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
@@ -19,8 +19,7 @@ namespace UnityEngine.SceneManagement
         public static int sceneCount => 1;
         public static Scene GetActiveScene() => new Scene { name = UnityPlayer.activeScene, buildIndex = UnityPlayer.activeSceneIndex };
 
-        public static void LoadScene(string name) => LoadScene(name, LoadSceneMode.Single);
-        public static void LoadScene(string name, LoadSceneMode mode) => Queue(name);
+        public static void LoadScene(string name) => Queue(name);
         public static void LoadScene(int index) => Queue(UnityPlayer.SceneName(index));
         public static AsyncOperation LoadSceneAsync(string name) => LoadSceneAsync(name, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode)
