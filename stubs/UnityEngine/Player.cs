@@ -14,9 +14,8 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal IEnumerator routine;
         internal float resumeAt;
-        internal bool endOfFrame, stopped, done;
+        internal bool endOfFrame, done;
         internal object waitOn;
         internal int steppedFrame;
     }
@@ -249,7 +248,7 @@ namespace UnityEngine
         // ---- coroutines and Invoke ----
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var co = new Coroutine { owner = owner, routine = routine };
+            var co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             if (!owner.gameObject.activeInHierarchy) { Debug.LogError($"Coroutine couldn't be started because the game object '{owner.name}' is inactive!"); return co; }
             coroutines.Add(co);
@@ -261,7 +260,7 @@ namespace UnityEngine
         {
             co.steppedFrame = Time.frameCount;
             co.endOfFrame = false; co.waitOn = null; co.resumeAt = 0;
-            while (co.stack.Count > 0 && !co.stopped)
+            while (co.stack.Count > 0)
             {
                 IEnumerator top = co.stack.Peek();
                 bool more;
@@ -285,15 +284,15 @@ namespace UnityEngine
         {
             foreach (Coroutine co in coroutines.ToList())
             {
-                if (co.done || co.stopped || co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) { co.done = true; continue; }
+                if (co.done || co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) { co.done = true; continue; }
                 if (co.endOfFrame != endOfFrame) continue;
                 if (!endOfFrame && co.steppedFrame == Time.frameCount) continue;
                 if (co.resumeAt > Time.time) continue;
-                if (co.waitOn is Coroutine c && !c.done && !c.stopped) continue;
+                if (co.waitOn is Coroutine c && !c.done) continue;
                 if (co.waitOn is AsyncOperation op && !op.isDone) continue;
                 Step(co);
             }
-            coroutines.RemoveAll(c => c.done || c.stopped);
+            coroutines.RemoveAll(c => c.done);
         }
 
         internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat) => invokes.Add((owner, method, Time.time + time, repeat));
