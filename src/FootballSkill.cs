@@ -171,14 +171,15 @@ public class FootballSkill : PlayerSkill
     }
 
     /// <summary>
-    /// RaycastAll results are not sorted by distance, so which hit is met first depends on array
-    /// order, not how close it is.
+    /// RaycastAll results are not sorted by distance, so they are sorted here: the first hit that is
+    /// not the thrower decides.
     /// </summary>
     bool RaycastValid(RaycastHit[] _hits, SportsMan _ally)
     {
         // No hits at all counts as a clear line.
         if (_hits.Length == 0) 
             return true;
+        System.Array.Sort(_hits, (a, b) => a.distance.CompareTo(b.distance));
 
         foreach (RaycastHit hit in _hits)
         {

@@ -126,6 +126,8 @@ public class FootballSkillOffline : PlayerSkill
     {
         if (_hits.Length == 0)
             return true;
+        // RaycastAll leaves its hits unsorted; the nearest one that is not the thrower decides.
+        System.Array.Sort(_hits, (a, b) => a.distance.CompareTo(b.distance));
 
         foreach (RaycastHit hit in _hits)
         {

@@ -87,9 +87,7 @@ public class GoalDisplay : MonoBehaviour
             // The integer overload of Random.Range excludes the upper bound, so 0..9 covers all
             // ten clips.
             source.PlayOneShot(clips[Random.Range(0,10)]);
-            // This multiplies the current volume, so it compounds with each goal instead of being
-            // set once.
-            source.volume *= volumeManager.setVolumeVFX; 
+            source.volume = volumeManager.setVolumeVFX; 
         }
     }
 

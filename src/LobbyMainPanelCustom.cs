@@ -227,6 +227,9 @@ public class LobbyMainPanelCustom : MonoBehaviourPunCallbacks
 
         public override void OnJoinedRoom()
         {
+            // No list updates arrive inside a room, so the cached rooms would go stale.
+            cachedRoomList.Clear();
+
             SetActivePanel(InsideRoomPanel.name);
 
             // Starting a match disables this button, so it is re-enabled on every join.

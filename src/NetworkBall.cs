@@ -471,6 +471,7 @@ public class NetworkBall : MonoBehaviourPunCallbacks
     public void CmdUnchargeBall()
     {
         idTeam = -1;
+        HandleOnTeamChanged.Invoke(null);
 
         timerOnPlayer = timeOnPlayerMax;
         lastShooter = null;
@@ -496,9 +497,12 @@ public class NetworkBall : MonoBehaviourPunCallbacks
         }
         catchBall = false;
         rb.freezeRotation = false;
+        if (lastplayerCatcher != null)
+            Physics.IgnoreCollision(physicCollider, lastplayerCatcher.GetComponent<CharacterController>(), false);
         lastplayerCatcher = null;
         playerCatcher = null;
         lastShooter = null;
+        rb.velocity = Vector3.zero;
         // Sound
         NetworkGameManager.sInstance.soundPlayer.StartSpawnBall();
 

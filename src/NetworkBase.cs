@@ -96,10 +96,7 @@ public class NetworkBase : MonoBehaviourPun
     public void ActiveEffect(bool _value)
     {
         isActive = _value;
-        if (!GetComponent<OfflineBase>().Activated)
-        {
-            GetComponent<OfflineBase>().Activated = _value;
-        }
+        GetComponent<OfflineBase>().Activated = _value;
     }
 
     private void OnTeamCatcherChanged(Team team)

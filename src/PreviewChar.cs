@@ -20,13 +20,14 @@ public class PreviewChar : MonoBehaviour
     public Camera cam;
 
     /// <summary>
-    /// The texture is released explicitly since destroying the object does not free it.
+    /// The texture is released and destroyed explicitly since destroying the object frees neither.
     /// </summary>
     void OnDestroy()
     {
         if(renderTexture != null && renderTexture.IsCreated())
         {
             renderTexture.Release();
+            Destroy(renderTexture);
             renderTexture = null;
         }
     }

@@ -9,6 +9,7 @@ public class PreviewCharacterManager : MonoBehaviour
     public static PreviewCharacterManager sInstance;
 
     List<PreviewChar> previewsList = new List<PreviewChar>();
+    int nbPreviewsCreated;
 
     public GameObject previewPrefab;
 
@@ -41,7 +42,7 @@ public class PreviewCharacterManager : MonoBehaviour
         preview = (Instantiate(previewPrefab,transform)).GetComponent<PreviewChar>();
         // Each preview is offset 10 units on x at height 200 so preview cameras do not see each
         // other's characters.
-        preview.transform.position = new Vector3(previewsList.Count*10,200,0);
+        preview.transform.position = new Vector3(nbPreviewsCreated++*10,200,0);
         previewsList.Add(preview);
         preview.SetMeshPreview(idChar,idTeam,anim);
         return preview;

@@ -26,6 +26,7 @@ public class SelectionAbilitesPanel : MonoBehaviourPunCallbacks
     {
         base.OnEnable();
         playerPanelList = new List<PlayerSelectionInfo>();
+        localTeam = null;
         foreach (var team in NetworkGameManager.sInstance.teams)
         {
             if(team.ContainsPlayer(PhotonNetwork.LocalPlayer))

@@ -72,9 +72,10 @@ public class UIGameOnline : MonoBehaviour
             {
                 OptionsAreShown = true;
                 OptionsPortatives.SetActive(OptionsAreShown);
-                // Frees the cursor while the options are open and locks and hides it again on
-                // close.
+                // Frees and shows the cursor while the options are open, and locks and hides it
+                // again on close.
                 Cursor.lockState = CursorLockMode.None;
+                Cursor.visible = true;
             }
             else
             {

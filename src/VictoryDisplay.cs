@@ -62,6 +62,11 @@ public class VictoryDisplay : MonoBehaviour
         }
         soundPlayer.StartVictory();
 
+        // Only this showing's background is on.
+        GreenBackground.SetActive(false);
+        RedBackground.SetActive(false);
+        DrawBackground.SetActive(false);
+
         // Team 1 winning uses the green background, and team 0 winning uses the red one.
         if (NetworkGameManager.sInstance.teams[1].score > NetworkGameManager.sInstance.teams[0].score) {
             GreenBackground.SetActive(true);

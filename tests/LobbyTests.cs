@@ -1,3 +1,4 @@
+using System.Linq;
 using Photon.Pun;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -64,11 +65,15 @@ public class LobbyTests : HostTest
         Run("frames 1");
         Assert.Single(Object.FindObjectsOfType<RoomListEntry>());
 
-        Run("click \"Other room\"", "frames 2");
+        Run("room Third 2 8", "frames 1", "click \"Other room\"", "frames 2");
         Assert.Equal("Other room", PhotonNetwork.CurrentRoom.Name);
         Assert.False(PhotonNetwork.IsMasterClient);
         Assert.Equal(4, PhotonNetwork.PlayerList.Length);
         Assert.True(Active("InsideRoomPanel"));
+
+        // A room that went while this player was in another is not listed on the way back.
+        Run("room Third 0 8", "click LeaveGameButton", "frames 4");
+        Assert.Equal(new[] { "Other room" }, Object.FindObjectsOfType<RoomListEntry>().Select(e => e.RoomNameText.text));
     }
 
     [Fact]

@@ -117,8 +117,11 @@ public class MatchTests : MatchHostTest
         Run("press Escape");
         Assert.False(Active("OptionsPortatives"));
         Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
+        Assert.False(Cursor.visible);
 
-        Run("press Escape", "click BackToLobby", "frames 3");
+        Run("press Escape");
+        Assert.True(Cursor.visible);
+        Run("click BackToLobby", "frames 3");
         Assert.Equal("NetworkLobbyPhoton", SceneManager.GetActiveScene().name);
         Assert.False(PhotonNetwork.IsConnected);
         AssertNoException();

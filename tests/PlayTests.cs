@@ -69,6 +69,28 @@ public class PlayTests : MatchHostTest
     }
 
     [Fact]
+    public void ABaseHeldByTheCarriersTeamStaysOffAndTheGoalSongKeepsItsVolume()
+    {
+        Play();
+        Place("Alice", 0, 5);
+        GiveBall("Alice");
+        NetworkBase baseA = Find("BaseA").GetComponent<NetworkBase>();
+        Run("axis K_MainVertical 1");
+        RunUntil(() => baseA.idTeam == 0, 2);
+        Run("axis K_MainVertical 0", "rpc Alice \"Ball(Clone)\" CmdLoseBall", "frames 1");
+        GiveBall("Bob");
+        Assert.True(Find("BaseA").GetComponent<OfflineBase>().Activated);
+        Run("rpc Bob \"Ball(Clone)\" CmdLoseBall", "frames 1");
+        GiveBall("Alice");
+        Assert.False(baseA.isActive);
+        Assert.False(Find("BaseA").GetComponent<OfflineBase>().Activated);
+
+        Run("press Escape", "click Volume", "slide EffectsSlider 0.5", "press Escape", "press T");
+        Run("rpc Bob Goal RpcAddScore 1 0", "frames 1", "rpc Bob Goal RpcAddScore 1 0", "frames 1");
+        Assert.Equal(0.5f, Find("GoalDisplay").GetComponent<AudioSource>().volume, 3);
+    }
+
+    [Fact]
     public void AGoalWithoutBasesScoresNothing()
     {
         Play();

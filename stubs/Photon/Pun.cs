@@ -220,9 +220,18 @@ namespace Photon.Pun
         // ---- the other clients' side, for the host ----
         public static class OtherClients
         {
-            /// <summary>A room made by other players appears in the lobby's list.</summary>
+            /// <summary>A room made by other players appears in the lobby's list; with no players, the room of that name is gone.</summary>
             public static Room MakeRoom(string name, int count, int max)
             {
+                if (count == 0)
+                {
+                    Room gone = rooms.FirstOrDefault(r => r.Name == name && r != CurrentRoom);
+                    if (gone == null) return null;
+                    rooms.Remove(gone);
+                    gone.RemovedFromList = true;
+                    if (InLobby) Answer(t => t.OnRoomListUpdate(new List<RoomInfo> { gone }));
+                    return gone;
+                }
                 var room = new Room { Name = name, MaxPlayers = (byte)max };
                 for (int i = 1; i <= count; i++)
                     room.Players[room.nextActor] = new Player { NickName = $"{name} #{i}", ActorNumber = room.nextActor++ };

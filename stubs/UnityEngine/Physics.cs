@@ -224,7 +224,7 @@ namespace UnityEngine
         }
 
         /// <summary>Every collider box the ray meets within the distance, with point, normal and distance; not those it starts in.
-        /// Unity leaves the order undefined; here the nearest comes first.</summary>
+        /// Unity leaves the order undefined; here it is the order in which the colliders were made.</summary>
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = -1)
         {
             direction = direction.normalized;
@@ -254,7 +254,7 @@ namespace UnityEngine
                 if (axis >= 0) normal[axis] = sign;
                 hits.Add(new RaycastHit { collider = c, distance = tMin, point = origin + direction * tMin, normal = normal });
             }
-            return hits.OrderBy(h => h.distance).ToArray();
+            return hits.ToArray();
         }
     }
 }
