@@ -59,9 +59,8 @@ namespace Example
             Label("LoadingText", loading.transform, "loading");
 
             // The mode buttons wait off the screen, disabled, until Play: Tutorial slides in from the
-            // right (turned around, so its positive x runs to the left), Multiplayer from the left.
+            // right, Multiplayer from the left.
             Button tutorial = MenuButton("Tutorial", main.transform, "tutorial", new Vector2(1020, 100));
-            tutorial.transform.localRotation = Quaternion.Euler(0, 180, 0);
             Button multiplayer = MenuButton("Multiplayer", main.transform, "multiplayer", new Vector2(-1020, -100));
             tutorial.gameObject.AddComponent<MoveButtonTuto>();
             multiplayer.gameObject.AddComponent<MoveButtonMulti>();

@@ -186,7 +186,7 @@ public class AiAgent : UnitsTuto
                     bounce.SetPlayerHasBall(player);
                 }
             }
-            else if ((Vector3.Distance(transform.position, player.transform.position) > 1.5f&&aiManager.canTackle)||(player.GetComponent<PlayerTuto>().dodgeRight||player.GetComponent<PlayerTuto>().dodgeLeft))
+            else if (Vector3.Distance(transform.position, player.transform.position) > 1.5f&&(aiManager.canTackle||player.GetComponent<PlayerTuto>().dodgeRight||player.GetComponent<PlayerTuto>().dodgeLeft))
             {
                 TryGetBall();
             }

@@ -180,6 +180,10 @@ public class Bounce : MonoBehaviour
 
                 ballOnGround = false;
                 catchBall = true;
+                if (playerCatcher != null && playerCatcher.GetComponent<PlayerTuto>() != null)
+                {
+                    playerCatcher.GetComponent<PlayerTuto>().mainCamera.cullingMask |= 1 << LayerMask.NameToLayer("Xray-able");
+                }
                 playerCatcher = other.gameObject;
                 timeBallOnGround = 0;
                 goalNewBall = false;
@@ -229,14 +233,14 @@ public class Bounce : MonoBehaviour
 
     /// <summary>
     /// The previous holder, if a tutorial player, is allowed to charge the base again before the
-    /// ball passes on.
+    /// ball passes on, and sees the "Xray-able" layer again.
     /// </summary>
     public void SetPlayerHasBall(GameObject player)
     {
         if(playerCatcher != null && playerCatcher.GetComponent<PlayerTuto>() != null)
         {
             playerCatcher.GetComponent<PlayerTuto>().canChargingBase = true;
-            playerCatcher.GetComponent<PlayerTuto>().mainCamera.cullingMask &= ~(1 << LayerMask.NameToLayer("Xray-able"));
+            playerCatcher.GetComponent<PlayerTuto>().mainCamera.cullingMask |= 1 << LayerMask.NameToLayer("Xray-able");
         }
         playerCatcher = player;
         ballOnGround = false;

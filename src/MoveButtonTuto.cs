@@ -12,11 +12,11 @@ public class MoveButtonTuto : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Moves while x is still above 1/2.7 of the screen width, yet the translation is positive,
-        // so the stop depends on how the object's axes are oriented.
+        // Slides left three units per frame once the button is enabled, until it reaches 1/2.7 of
+        // the screen width.
         if (gameObject.GetComponent<UnityEngine.UI.Button>().enabled && gameObject.transform.position.x > Screen.width / 2.7f) 
         {
-            gameObject.transform.Translate(new Vector3 (3f, 0, 0));
+            gameObject.transform.Translate(new Vector3 (-3f, 0, 0));
         }
     }
 }

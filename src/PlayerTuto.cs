@@ -456,7 +456,7 @@ public class PlayerTuto : UnitsTuto
             forward.y = 0;
 
             //get the right-facing direction of the referenceTransform
-            var right = mainCamera.transform.TransformDirection(-Vector3.right);
+            var right = mainCamera.transform.TransformDirection(Vector3.right);
             targetDirection = input.x * right + input.y * forward;
         }
         else

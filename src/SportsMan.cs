@@ -458,7 +458,7 @@ public class SportsMan : MonoBehaviourPunCallbacks
 
             v.y = 0;
 
-            Vector3 h = charCamera.transform.TransformDirection(-Vector3.right);
+            Vector3 h = charCamera.transform.TransformDirection(Vector3.right);
 
             targetDirection = input.x * h + input.y * v;
         }

@@ -37,16 +37,16 @@ public class Tuto_Ball_FX : MonoBehaviour
 
             else
                 forceShield.SetActive(true);
-        }
 
-        if (GetComponent<Bounce>().playerCatcher == null)
-        {
-            trailSystem.SetActive(true);
-        }
+            if (GetComponent<Bounce>().playerCatcher == null)
+            {
+                trailSystem.SetActive(true);
+            }
 
-        else
-        {
-            trailSystem.SetActive(false);
+            else
+            {
+                trailSystem.SetActive(false);
+            }
         }
     }
 

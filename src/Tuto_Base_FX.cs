@@ -64,7 +64,7 @@ public class Tuto_Base_FX : MonoBehaviour
 
             if (agentBounce != null && activated)
             {
-                if (agentBounce)
+                if (agentBounce.CheckIfPlayerHasBall(agent.gameObject))
                 {
                     agentBallFX.ActivateCharging(0);
                     activated = false;

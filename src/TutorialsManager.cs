@@ -215,6 +215,8 @@ public class TutorialsManager : MonoBehaviour
             }
 
             currentTutorial = tutorials.Find((Tutorial tutorial) => tutorial.m_name.Contains("tutoFreeTry"));
+            currentTutoText.text = currentTutorial.m_text;
+            toCompleteText.text = currentTutorial.m_toComplete;
         }
 
         soundDoor = FindObjectOfType<SoundDoor>();

@@ -37,7 +37,7 @@ public class PlayTests : MatchHostTest
     public void CatchChargeTwoBasesAndScoreTwo()
     {
         Play();
-        Run("axis K_MainHorizontal -0.2", "axis K_MainVertical 1", "wait 4.3");
+        Run("axis K_MainHorizontal 0.2", "axis K_MainVertical 1", "wait 4.3");
         Assert.Equal(Man("Alice"), Ball.playerCatcher);
         Assert.Equal(Man("Alice").transform, Ball.transform.parent);
         Assert.Equal(Color.red, Find("GoalContour").GetComponent<MeshRenderer>().material.GetColor("_EmissionColor"));
@@ -122,7 +122,7 @@ public class PlayTests : MatchHostTest
 
         // She walks off the ball dropped at her feet.
         Vector3 before = Man("Alice").transform.position;
-        Run("axis K_MainHorizontal 1", "wait 1", "axis K_MainHorizontal 0");
+        Run("axis K_MainHorizontal -1", "wait 1", "axis K_MainHorizontal 0");
         Assert.True(Vector3.Distance(before, Man("Alice").transform.position) > 1);
     }
 
@@ -155,7 +155,7 @@ public class PlayTests : MatchHostTest
         Play();
         Place("Alice", -38, 0, 270);
         GiveBall("Alice");
-        Run("axis K_MainHorizontal 1");
+        Run("axis K_MainHorizontal -1");
         RunUntil(() => Man("Alice").isRespawning, 5);
         Run("axis K_MainHorizontal 0", "frames 1");
         Assert.Equal("4", TextOf("RespawnSeconds"));
@@ -183,7 +183,7 @@ public class PlayTests : MatchHostTest
         Assert.True(Man("Alice").transform.position.y > 1);
 
         Place("Alice", -28.5f, -10);
-        Run("axis K_MainHorizontal 0.3", "frames 10");
+        Run("axis K_MainHorizontal -0.3", "frames 10");
         Assert.True(Man("Alice").anim.GetBool("wallRunLeft"));
         Assert.Equal(0, Man("Alice").gravity);
 

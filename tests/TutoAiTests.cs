@@ -40,6 +40,7 @@ public class TutoAiTests : TutoTest
         WaitForAiWithin(1.4f);
         Run("frames 1");
         Assert.True(Ball.CheckIfPlayerHasBall(Ai));
+        Assert.NotEqual(0, Player.mainCamera.cullingMask & (1 << LayerMask.NameToLayer("Xray-able")));
         Assert.True(PlayerGo.GetComponent<Animator>().GetBool("getTackled"));
         Run("frames 1");
         Assert.Equal("0 : 0", Find("TimerText").GetComponent<Text>().text);
@@ -68,7 +69,7 @@ public class TutoAiTests : TutoTest
         for (int i = 0; i < 600 && !Ball.CheckIfPlayerHasBall(PlayerGo); i++)
         {
             Vector3 to = Ai.transform.position - PlayerGo.transform.position;
-            Run($"axis K_MainHorizontal {-to.x / to.magnitude}", $"axis K_MainVertical {to.z / to.magnitude}", "frames 1");
+            Run($"axis K_MainHorizontal {to.x / to.magnitude}", $"axis K_MainVertical {to.z / to.magnitude}", "frames 1");
             if (Player.forwardVelocity > 5 && to.magnitude < 4) Run("press B_Button");
         }
         Assert.True(Ball.CheckIfPlayerHasBall(PlayerGo));

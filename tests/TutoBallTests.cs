@@ -40,7 +40,7 @@ public class TutoBallTests : TutoTest
     public void MissedChargedShotGoesOutsideAndLosesItsCharge()
     {
         CatchAndCharge();
-        HoldUntil("K_MainHorizontal", -1, () => PlayerGo.transform.position.x > 6.5f);
+        HoldUntil("K_MainHorizontal", 1, () => PlayerGo.transform.position.x > 6.5f);
         Shoot();
         Run("wait 1.1");
         Assert.Equal(0f, BallAt.x, 1);
@@ -51,7 +51,7 @@ public class TutoBallTests : TutoTest
     public void BallThrownIntoTheGapComesBackToTheRespawn()
     {
         HoldUntil("K_MainVertical", 1, () => Ball.CheckIfPlayerHasBall(PlayerGo));
-        HoldUntil("K_MainHorizontal", 1, () => PlayerGo.transform.position.x < -13.5f);
+        HoldUntil("K_MainHorizontal", -1, () => PlayerGo.transform.position.x < -13.5f);
         Shoot();
         Run("wait 1.2");
         Assert.Equal(0f, BallAt.x, 1);

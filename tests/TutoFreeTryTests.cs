@@ -56,7 +56,7 @@ public class TutoFreeTryTests : TutoTest
                 Run("wait 1.5");
                 continue;
             }
-            if (to.magnitude > 0.01f) Run($"axis K_MainHorizontal {-to.x / to.magnitude}", $"axis K_MainVertical {to.z / to.magnitude}");
+            if (to.magnitude > 0.01f) Run($"axis K_MainHorizontal {to.x / to.magnitude}", $"axis K_MainVertical {to.z / to.magnitude}");
             Run("frames 1");
             if (to.magnitude < 3 && Player.forwardVelocity > 5 && Ball.CheckIfPlayerHasBall(Ai)) Run("press B_Button");
         }

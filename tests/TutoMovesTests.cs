@@ -106,14 +106,14 @@ public class TutoMovesTests : TutoTest
     [Fact]
     public void BumperLaunchesAndTheRideWallCarriesAlong()
     {
-        HoldUntil("K_MainHorizontal", 1, () => PlayerGo.transform.position.x < -13.6f);
+        HoldUntil("K_MainHorizontal", -1, () => PlayerGo.transform.position.x < -13.6f);
         Run("axis K_MainVertical 1");
         while (PlayerGo.transform.position.z < 5) Run("frames 1");
         Run("press A_Button");
         HoldUntil("K_MainVertical", 1, () => PlayerGo.transform.position.y > 3, 3);
 
-        HoldUntil("K_MainHorizontal", 1, () => PlayerGo.transform.position.x < -28.4f, 10);
-        Run("axis K_MainVertical 1", "axis K_MainHorizontal 1", "frames 20");
+        HoldUntil("K_MainHorizontal", -1, () => PlayerGo.transform.position.x < -28.4f, 10);
+        Run("axis K_MainVertical 1", "axis K_MainHorizontal -1", "frames 20");
         Assert.True(Anim.GetBool("wallRunRight") || Anim.GetBool("wallRunLeft"));
         Assert.Equal(0f, Player.gravity);
     }

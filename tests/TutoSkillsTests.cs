@@ -73,6 +73,15 @@ public class TutoSkillsTests : TutoTest
     {
         ReachSkillsStep();
         ChooseClass("FootballClass");
+        // With the ball, the pass aims at the teammate in sight, and not through a wall.
+        FootballSkillOffline football = PlayerGo.GetComponent<FootballSkillOffline>();
+        PlayerGo.transform.position = Ai.transform.position - new Vector3(0, 0, 10);
+        Run("frames 2");
+        Assert.Equal(Ai.GetComponent<AiAgent>(), football.allyToThrow);
+        GameObject wall = Example.Scenes.Box("Wall", null, Ai.transform.position - new Vector3(0, -1, 4), new Vector3(10, 6, 1), false);
+        Run("frames 2");
+        Assert.Null(football.allyToThrow);
+        Object.Destroy(wall);
         SphereCollider sphere = PlayerGo.GetComponent<SphereCollider>();
         Run("press Y_Button", "frames 1");
         Assert.False(sphere.enabled);

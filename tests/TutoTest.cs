@@ -24,7 +24,7 @@ public abstract class TutoTest : HostTest
     }
 
     protected void DoTheMoves() => Run("axis K_MainVertical 1", "frames 1", "axis K_MainVertical -1", "frames 1", "axis K_MainVertical 0",
-        "axis K_MainHorizontal 1", "frames 1", "axis K_MainHorizontal -1", "frames 1", "axis K_MainHorizontal 0");
+        "axis K_MainHorizontal -1", "frames 1", "axis K_MainHorizontal 1", "frames 1", "axis K_MainHorizontal 0");
 
     /// <summary>Runs to the ball, catches it and carries it through the charging base.</summary>
     protected void CatchAndCharge()
@@ -53,7 +53,7 @@ public abstract class TutoTest : HostTest
         for (int i = 0; i < seconds * 60; i++)
         {
             float a = -(from + i * Time.FrameTime) * 1.2f;
-            Run($"axis K_MainHorizontal {Mathf.Cos(a)}", $"axis K_MainVertical {Mathf.Sin(a)}", "frames 1");
+            Run($"axis K_MainHorizontal {-Mathf.Cos(a)}", $"axis K_MainVertical {Mathf.Sin(a)}", "frames 1");
         }
         Run("axis K_MainHorizontal 0", "axis K_MainVertical 0");
     }
@@ -77,7 +77,7 @@ public abstract class TutoTest : HostTest
             Vector3 to = Ai.transform.position - new Vector3(0, 0, 12) - PlayerGo.transform.position;
             to.y = 0;
             if (to.magnitude < 0.5f) break;
-            Run($"axis K_MainHorizontal {-to.x / to.magnitude}", $"axis K_MainVertical {to.z / to.magnitude}", "frames 1");
+            Run($"axis K_MainHorizontal {to.x / to.magnitude}", $"axis K_MainVertical {to.z / to.magnitude}", "frames 1");
         }
         Run("axis K_MainHorizontal 0", "axis K_MainVertical 0", "wait 0.6");
         Shoot();
@@ -85,6 +85,6 @@ public abstract class TutoTest : HostTest
         Run("frames 1");
     }
 
-    /// <summary>Crosses over to the second lane (the horizontal axis runs to -x).</summary>
-    protected void ToSecondLane() => HoldUntil("K_MainHorizontal", -1, () => PlayerGo.transform.position.x > 9);
+    /// <summary>Crosses over to the second lane, to the right.</summary>
+    protected void ToSecondLane() => HoldUntil("K_MainHorizontal", 1, () => PlayerGo.transform.position.x > 9);
 }
