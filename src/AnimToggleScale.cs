@@ -63,9 +63,9 @@ public class AnimToggleScale : MonoBehaviour
 
     public void PointerEnter(PointerEventData data)
     {
-        // Hover scaling is skipped while the toggle is on, so pointer movement never shrinks a
-        // selected toggle.
-        if (!toggle.isOn)
+        // Hover scaling is skipped while the toggle is on or not interactable, so pointer movement
+        // never shrinks a selected toggle nor undoes the disabled scale.
+        if (!toggle.isOn && toggle.interactable)
         {
             SetScale(scaleHighlighted);
         }
@@ -73,7 +73,7 @@ public class AnimToggleScale : MonoBehaviour
 
     public void PointerExit(PointerEventData data)
     {
-        if (!toggle.isOn)
+        if (!toggle.isOn && toggle.interactable)
         {
             SetScale(scaleDefault);
         }

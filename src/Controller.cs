@@ -115,6 +115,7 @@ public class Controller : MonoBehaviour
                 // Pushes the player away from the wall at full speed and upward at jumpSpeed.
                 moveDirection = hit.normal * speed;
                 moveDirection.y = jumpSpeed;
+                lastNameWall = hit.gameObject.name;
                 // bounce back
             }
             Debug.DrawRay(transform.position, moveDirection, Color.blue, 5f);

@@ -114,7 +114,7 @@ public class HOTDAMN : MonoBehaviour
             forward.y = 0;
 
             //get the right-facing direction of the referenceTransform
-            var right = mainCamera.transform.TransformDirection(-Vector3.right);
+            var right = mainCamera.transform.TransformDirection(Vector3.right);
 
             //determine the direction the player will face based on input and the referenceTransform's right and forward directions
             targetDirection = input.x * right + input.y * forward;

@@ -26,6 +26,11 @@ public class SceneManagerBis : MonoBehaviour
         SceneManager.sceneLoaded += OnSceneSwitch;
     }
 
+    void OnDestroy()
+    {
+        SceneManager.sceneLoaded -= OnSceneSwitch;
+    }
+
     void Start()
     {
         // Start runs after Awake, so any value set between them is reset to 0 here.

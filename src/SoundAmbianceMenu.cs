@@ -78,6 +78,20 @@ public class SoundAmbianceMenu : MonoBehaviour
         soundEvt[0].start();
     }
 
+    /// <summary>
+    /// The ambience ends with the menu, and its instances are freed; none are made before Start.
+    /// </summary>
+    void OnDestroy()
+    {
+        if (soundEvt == null)
+            return;
+        StopAmbianceMenu();
+        foreach (EventInstance evt in soundEvt)
+        {
+            evt.release();
+        }
+    }
+
     public void StopAmbianceMenu()
     {
         PLAYBACK_STATE playbackState;

@@ -69,7 +69,7 @@ public class SoundAmbianceTuto : MonoBehaviour
     }
 
     /// <summary>
-    /// Stops only when the event is still starting; an event already playing keeps playing.
+    /// Stops the ambience whether it is still starting or already playing.
     /// </summary>
     public void StopAmbianceTuto()
     {
@@ -77,9 +77,23 @@ public class SoundAmbianceTuto : MonoBehaviour
 
         soundEvt[0].getPlaybackState(out playbackState);
 
-        if(playbackState == PLAYBACK_STATE.STARTING)
+        if(playbackState != PLAYBACK_STATE.STOPPED)
         {
             soundEvt[0].stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+        }
+    }
+
+    /// <summary>
+    /// The ambience ends with the tutorial, and its instances are freed; none are made before Start.
+    /// </summary>
+    void OnDestroy()
+    {
+        if (soundEvt == null)
+            return;
+        StopAmbianceTuto();
+        foreach (EventInstance evt in soundEvt)
+        {
+            evt.release();
         }
     }
 

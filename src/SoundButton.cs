@@ -42,6 +42,20 @@ public class SoundButton : MonoBehaviour
         setTableauSound(soundName);
     }
 
+    /// <summary>
+    /// The event instances are freed with this object; one still playing ends first. None are made
+    /// before Start.
+    /// </summary>
+    void OnDestroy()
+    {
+        if (soundEvt == null)
+            return;
+        foreach (EventInstance evt in soundEvt)
+        {
+            evt.release();
+        }
+    }
+
     // Update is called once per frame
     void Update()
     {

@@ -44,6 +44,20 @@ public class SoundDoor : MonoBehaviour
         besoinDeToi = true;
     }
 
+    /// <summary>
+    /// The event instances are freed with this object; one still playing ends first. None are made
+    /// before Start.
+    /// </summary>
+    void OnDestroy()
+    {
+        if (soundEvt == null)
+            return;
+        foreach (EventInstance evt in soundEvt)
+        {
+            evt.release();
+        }
+    }
+
     // Update is called once per frame
     void Update()
     {

@@ -34,6 +34,20 @@ public class SoundPlayer : MonoBehaviour
         setTableauSound(soundName);
     }
 
+    /// <summary>
+    /// The event instances are freed with this object; one still playing ends first. None are made
+    /// before Start.
+    /// </summary>
+    void OnDestroy()
+    {
+        if (soundEvt == null)
+            return;
+        foreach (EventInstance evt in soundEvt)
+        {
+            evt.release();
+        }
+    }
+
     private void Update()
     {
         // Indices 0 to 2 are always read, so soundName needs at least three entries; the rest are

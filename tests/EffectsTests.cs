@@ -35,6 +35,8 @@ public class EffectsTests : MatchHostTest
         Run("wait 2");
         Assert.Equal(0, Dissolve("Stand"));
         Assert.True(Dissolve("Banner") < -1);
+        // Three seconds in, the drone's two-second curve has wrapped to its top.
+        Assert.InRange(Find("Drone").transform.position.y, 9.5f, 10);
 
         Assert.Equal(1.5f, Find("CameraCanvas").GetComponent<Canvas>().scaleFactor, 3);
         Camera.main.rect = new Rect(0, 0, 0.5f, 1);

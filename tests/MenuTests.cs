@@ -146,6 +146,9 @@ public class MenuTests : HostTest
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         Run("wait 0.2");
         Assert.Equal("TutoScene", SceneManager.GetActiveScene().name);
+        Assert.Equal(FMOD.Studio.PLAYBACK_STATE.STOPPED, Sound("event:/Ambiance/Menu").State);
+        Run("frames 2", "load Menu", "frames 1");
+        Assert.Equal(FMOD.Studio.PLAYBACK_STATE.STOPPED, Sound("event:/Ambiance/Tuto").State);
         AssertNoException();
     }
 
