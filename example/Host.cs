@@ -190,7 +190,8 @@ namespace Example
 
         void Sounds()
         {
-            var lines = FMODUnity.RuntimeManager.Instances.Where(s => !s.Released)
+            // A released instance lives on until it has stopped, as FMOD keeps it.
+            var lines = FMODUnity.RuntimeManager.Instances.Where(s => !s.Released || s.State != FMOD.Studio.PLAYBACK_STATE.STOPPED)
                 .Select(s => $"  {s.Path}: {s.State} volume {s.Volume.ToString("0.##", CultureInfo.InvariantCulture)}");
             foreach (var g in lines.GroupBy(l => l))
                 output.WriteLine(g.Count() > 1 ? $"{g.Key} (x{g.Count()})" : g.Key);
