@@ -16,7 +16,7 @@ public class CameraCanvasScaler:CanvasScaler
     }
     protected override void HandleScaleWithScreenSize()
     {
-        Vector2 screenSize = new Vector2((float)Screen.width, (float)Screen.height);
+        Vector2 screenSize = new Vector2(Screen.width, Screen.height);
 
         // With a camera-space canvas, only the camera's viewport share of the screen counts; a
         // camera half the screen wide halves screenSize.x.

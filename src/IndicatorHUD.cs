@@ -105,7 +105,7 @@ public class IndicatorHUD : MonoBehaviour {
 
             //rotate indicator
             float angle = 0;
-            Vector3 centerDirectionFromTarget = (Vector3)center-v;
+            Vector3 centerDirectionFromTarget = center-v;
             // Angle points from the edge marker toward the target's screen center; angleOffset
             // matches the sprite's own orientation.
             angle = Mathf.Atan2(centerDirectionFromTarget.y,centerDirectionFromTarget.x) * Mathf.Rad2Deg+angleOffset;

@@ -34,12 +34,12 @@ public class OfflineBase : MonoBehaviour
         SportsMan _sportsMan = other.GetComponent<SportsMan>();
         // Reacts only to a sportsman carrying a ball. The ball must have a NetworkBall with a team
         // other than -1.
-        if ((bool) _sportsMan && _sportsMan.ballChild != null)
+        if (_sportsMan && _sportsMan.ballChild != null)
         {
             NetworkBall _networkBall = _sportsMan.ballChild.GetComponent<NetworkBall>();
             OfflineBall _offlineBall = _sportsMan.ballChild.GetComponent<OfflineBall>();
             
-            if (_networkBall != null && activated && (bool)_networkBall)
+            if (_networkBall != null && activated && _networkBall)
                 if (_networkBall.idTeam != -1)
                 {
                     transform.GetChild(0).GetComponent<Animator>().SetBool("Activated", true);

@@ -36,13 +36,13 @@ public class Score : MonoBehaviour
         // the last one wins; if none match, the strings stay empty.
         foreach (KeyValuePair < string, SimpleJSON.JSONNode > node in Toolbox.Instance.Get<LanguageManager>().datas["texts"])
         {
-            SimpleJSON.JSONNode data = (SimpleJSON.JSONNode)node;
-            if ((SimpleJSON.JSONNode)language == data["language"])
+            SimpleJSON.JSONNode data = node;
+            if (language == data["language"])
             {
-                iaWinsString = (string)data["IAWins"];
-                playerWinsString = (string)data["playerWins"];
-                scoreIAString = (string)data["IAString"];
-                scorePlayerString = (string)data["playerString"];
+                iaWinsString = data["IAWins"];
+                playerWinsString = data["playerWins"];
+                scoreIAString = data["IAString"];
+                scorePlayerString = data["playerString"];
             }
         }
     }

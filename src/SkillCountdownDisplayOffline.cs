@@ -119,7 +119,7 @@ public class SkillCountdownDisplayOffline : MonoBehaviour
         // The skill is taken from playerTuto again on each sport change, so it follows the
         // player's current skill.
         skill = playerTuto.skill;
-        // The enum value 0 hides the whole display.
-        childRoot.SetActive((uint) sport != 0);
+        // NotSelected hides the whole display.
+        childRoot.SetActive(sport != PlayerManager.TypeSports.NotSelected);
     }
 }

@@ -172,7 +172,7 @@ public class TutorialsManager : MonoBehaviour
         // goal text from "complete" plus that name.
         foreach (var item in Toolbox.Instance.Get<LanguageManager>().datas["texts"])
         {
-            var texts = ((KeyValuePair<string, SimpleJSON.JSONNode>)item).Value;
+            var texts = item.Value;
 
             if (chosenLanguage == texts["language"])
             {
