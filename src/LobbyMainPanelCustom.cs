@@ -160,9 +160,8 @@ public class LobbyMainPanelCustom : MonoBehaviourPunCallbacks
         {
             // we immediately join the lobby. We could also buffer this request to get into the lobby, using PhotonNetwork.JoinLobby.
             
-            string value = PlayerNameInput.text;
             // The nickname is read once, at connect time. Later edits to the field are not sent.
-            PhotonNetwork.LocalPlayer.NickName = value;
+            PhotonNetwork.LocalPlayer.NickName = PlayerNameInput.text;
             
             if (!PhotonNetwork.InLobby)
             {

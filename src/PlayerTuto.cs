@@ -280,8 +280,7 @@ public class PlayerTuto : UnitsTuto
                     cam.SetActive(false);
                 }
 
-                bool getButtonA = InputManager.AButton();
-                if (getButtonA)
+                if (InputManager.AButton())
                 {
                     anim.SetBool("jumped", true);
                     landed = false;
