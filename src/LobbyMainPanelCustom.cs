@@ -96,9 +96,9 @@ public class LobbyMainPanelCustom : MonoBehaviourPunCallbacks
             
             // If no entry matches the game language, both strings stay null and the default name
             // is just the number. If several entries match, the last one wins.
-            foreach (var VARIABLE in datas)
+            foreach (var entry in datas)
             {
-                JSONNode text = VARIABLE.Value;
+                JSONNode text = entry.Value;
                 if (language == text["language"])
                 {
                     lobbyPlayerString = text["lobbyPlayer"];

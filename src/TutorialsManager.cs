@@ -176,10 +176,10 @@ public class TutorialsManager : MonoBehaviour
 
             if (chosenLanguage == texts["language"])
             {
-                foreach (var item2 in tutorials)
+                foreach (var tutorial in tutorials)
                 {
-                    item2.m_text = texts[item2.m_name];
-                    item2.m_toComplete = texts["complete" + item2.m_name];
+                    tutorial.m_text = texts[tutorial.m_name];
+                    tutorial.m_toComplete = texts["complete" + tutorial.m_name];
                 }
             }
         }
