@@ -447,7 +447,7 @@ public class NetworkGameManager : MonoBehaviourPunCallbacks
         foreach (var team in teams)
         {
             List<PlayerManager.TypeSports> availableSports = new List<PlayerManager.TypeSports>();
-            for (int i = 1; i < 4; i++)
+            for (int i = 1; i < (int)PlayerManager.TypeSports.NbSports; i++)
             { availableSports.Add((PlayerManager.TypeSports)i); }
             
             foreach (var gamePlayer in playerList)
